@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace Ranking
+{
+    public class RankingFile
+    {
+        private string filePath;
+        /// <summary>
+        /// 70 records are read: two categories, three modes, ten rows each would be 60, so reading
+        /// goes past the file end and stops in the catch.
+        /// </summary>
+        private int count = 10 * 7;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="directoryName">ディレクトリの名前</param>
+        /// <param name="fileName">ファイルの名前</param>
+        public RankingFile(string directoryName, string fileName)
+        {
+            string directoryPath = directoryName;
+            // Creates the folder up front so later writes never fail on a missing directory.
+            if(!Directory.Exists(directoryPath))
+            {
+                Directory.CreateDirectory(directoryPath);
+            }
+
+            directoryPath = directoryName + "/" + fileName + ".dat";
+            this.filePath = directoryPath;
+        }
+
+        public Dictionary<string, List<List<RankingData>>> ReadTextFile()
+        {
+            Dictionary<string, List<List<RankingData>>> ret = new Dictionary<string, List<List<RankingData>>>();
+
+            if(File.Exists(filePath))
+            {
+                using(var fs = new FileStream(this.filePath, FileMode.Open, FileAccess.Read))
+                using(var bin = new BinaryReader(fs))
+                {
+                    try
+                    {
+                        // Mode picks one of three slots, so a stored mode outside 0..2 throws and,
+                        // like end of file, ends the read, keeping rows already read.
+                        for(int i = 0; i < this.count; i++)
+                        {
+                            string category = bin.ReadString();
+                            int mode = bin.ReadInt32();
+                            string name = bin.ReadString();
+                            int score = bin.ReadInt32();
+                            if(ret.ContainsKey(category))
+                            {
+                                ret[category][mode].Add(new RankingData(name, score));
+                            }
+                            else
+                            {
+                                List<List<RankingData>> new_data = new List<List<RankingData>>();
+                                for(int j = 0; j < 3; j++)
+                                {
+                                    new_data.Add(new List<RankingData>());
+                                }
+                                ret.Add(category, new_data);
+                                ret[category][mode].Add(new RankingData(name, score));
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            else
+            {
+                // Without a file, builds a blank table: "score" and "time", three modes each, ten
+                // "---" rows with score -1.
+                ret.Clear();
+                for(int category = 0; category < 2; category++)
+                {
+                    List<List<RankingData>> tmp = new List<List<RankingData>>();
+                    for(int mode = 0; mode < 3; mode++)
+                    {
+                        List<RankingData> tmp2 = new List<RankingData>();
+                        for(int i = 0; i < 10; i++)
+                        {
+                            tmp2.Add(new RankingData("---", -1));
+                        }
+                        tmp.Add(tmp2);
+                    }
+                    switch(category)
+                    {
+                        case 0:
+                            ret.Add("score", tmp);
+                            break;
+                        case 1:
+                            ret.Add("time", tmp);
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// 書き込む
+        /// </summary>
+        /// <param name="data">書き込むデータ</param>
+        public void WriteTextFile(Dictionary<string, List<List<RankingData>>> data)
+        {
+            // The old file is deleted first so no stale records remain, though FileMode.Create
+            // already truncates it.
+            if(File.Exists(this.filePath))
+            {
+                File.Delete(this.filePath);
+            }
+
+            using(var fs = new FileStream(this.filePath, FileMode.Create, FileAccess.Write))
+            using(var bin = new BinaryWriter(fs))
+            {
+                foreach(var category_data in data)
+                {
+                    for(int mode = 0; mode < category_data.Value.Count; mode++)
+                    {
+                        foreach(RankingData tmp in category_data.Value[mode])
+                        {
+                            // Each row repeats its category and mode, the four fields in the same
+                            // order ReadTextFile reads them back.
+                            bin.Write(category_data.Key);
+                            bin.Write(mode);
+                            bin.Write(tmp.userName);
+                            bin.Write(tmp.score);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; the component does nothing.
+/// </summary>
+public class Timer : MonoBehaviour
+{
+}
