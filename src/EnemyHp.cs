@@ -1,7 +1,5 @@
 using UnityEngine;
-using Extensions;
 using Puzzle;
-using UI;
 
 public class EnemyHp : Enemy
 {

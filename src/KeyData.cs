@@ -18,6 +18,7 @@ public partial class KeyData : MonoBehaviour
 		MAGIC,							//魔法放出
 		MAGIC_CANSEL,					//選択魔法キャンセル
 		RESET,							//リセット
+		NUM,
 	}
 	
 	/// <summary>

@@ -27,7 +27,7 @@ namespace Result{
 				
 				var mode = Data.player.mode;
 				switch(mode){
-					case PlayerData.MODE.Normal:
+					case PlayerData.MODE.LEVEL:
 					// The last stage of the level counts as LARGE, every earlier stage as SMALL;
 					// non-Normal modes give NONE.
 					if(Data.player.stageNum >= Data.levelStage.length - 1){
