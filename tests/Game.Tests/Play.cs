@@ -14,12 +14,23 @@ public class Play
 	public readonly StringWriter output = new StringWriter();
 	public readonly Session session;
 
-	public Play(string scene, int seed = 1)
+	private static readonly string assets = CopyAssets();
+
+	/// <summary>Starts the program at scene; what the game saved before is gone unless keepSaves.</summary>
+	public Play(string scene, int seed = 1, bool keepSaves = false)
 	{
-		string assets = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Copy(Path.Combine(Repo(), "Assets"), assets);
 		Application.dataPath = assets;
+		if (!keepSaves && Directory.Exists(Path.Combine(assets, "SaveData"))) Directory.Delete(Path.Combine(assets, "SaveData"), true);
+		Directory.CreateDirectory(Path.Combine(assets, "SaveData"));
 		session = new Session(output, scene, seed);
+	}
+
+	private static string CopyAssets()
+	{
+		string to = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Copy(Path.Combine(Repo(), "Assets"), to);
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(to, true);
+		return to;
 	}
 
 	/// <summary>Runs each command and returns what they printed.</summary>
