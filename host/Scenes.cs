@@ -14,6 +14,8 @@ public static partial class Scenes
 	{
 		Engine.Register("TitleAnimation", TitleAnimation);
 		Engine.Register("Title", Title);
+		Engine.Register("Puzzle", Puzzle);
+		Engine.Register("CameraMove", CameraMove);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>

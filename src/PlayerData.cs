@@ -264,6 +264,7 @@ public class PlayerData : MonoBehaviour
 		timer = 0;
 		score = 0;
 		stageNum = -1;
+		stages.Clear();
 		// The status ID is set before hp and mp are refilled, so the refill uses this ID's
 		// maximums.
 		this.statusID = statusID;

@@ -411,10 +411,10 @@ namespace Puzzle {
                     log = "攻撃\n";
                     log += string.Format("{0}を倒した\n", this.attackedBlock.enemy.enemyName);
                     log += attackedBlock.enemy.dropMessage;
-                    // getBomb already includes this hit, so subtracting 1 asks whether the leaders
-                    // were all down before it. Example: bombNum 3 and getBomb 4 print the line;
-                    // getBomb 3 does not.
-                    if(this.attackedBlock.enemy.enemyType == Enemy.TYPE.LEADER && (this.getBomb - 1) >= Data.puzzle.bombNum) {
+                    // SetUI runs before Hit, so getBomb does not yet count this hit; adding 1 asks
+                    // whether this strike downs the last leader. Example: bombNum 3 and getBomb 2
+                    // print the line.
+                    if(this.attackedBlock.enemy.enemyType == Enemy.TYPE.LEADER && (this.getBomb + 1) >= Data.puzzle.bombNum) {
                         log += "敵のリーダーをすべて倒した\n";
                     }
                     break;

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class PuzzleTests
+{
+	/// <summary>Starts a round of one stage, as the level select sets it up.</summary>
+	private static Play Round(Endless.STAGE stage, int seed = 1)
+	{
+		Play play = new Play("Title", seed);
+		play.Run("wait 0.1");
+		Data.player.GameReset("StatusEasy");
+		Data.player.mode = PlayerData.MODE.LEVEL;
+		Data.levelStage.SetStages("Easy", stage);
+		Application.LoadLevel("Puzzle");
+		play.Run("wait 2");
+		return play;
+	}
+
+	private static List<Vector3> Blocks(Play play, string enemy)
+	{
+		return play.Run("cube").Split('\n').Select(l => l.Split(' ')).Where(w => w.Length == 6 && w[5].Trim() == enemy)
+			.Select(w => new Vector3(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]))).ToList();
+	}
+
+	/// <summary>Turns the camera with the arrow keys until the block at p is the one under the mouse there.</summary>
+	private static void Face(Play play, Vector3 p)
+	{
+		for (int i = 0; i < 24; i++)
+		{
+			Vector3 s = Camera.main.WorldToScreenPoint(p);
+			RaycastHit hit;
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(s), out hit, Mathf.Infinity, LayerMask.GetMask("Block")) && hit.transform.position == p) return;
+			play.Run(i % 8 == 7 ? "key UpArrow" : "key RightArrow", "wait 0.5");
+		}
+		Assert.Fail("block at " + p + " is never in view");
+	}
+
+	private static string Strike(Play play, Vector3 p)
+	{
+		Face(play, p);
+		return play.Run(string.Format("pick {0} {1} {2}", p.x, p.y, p.z), "wait 0.1", "key Z", "wait 0.1");
+	}
+
+	[Fact]
+	public void StrikingEveryLeaderWinsTheRound()
+	{
+		Play play = Round(new Endless.STAGE("AmountEasy", 3, 2, 1, 1, 2, 1, 1, 1, 1, 0, "mix3"));
+		List<Vector3> leaders = Blocks(play, "リーダー");
+		Assert.Equal(2, leaders.Count);
+
+		string shown = play.Run("press Start", "wait 10");
+		Assert.Contains("攻撃する場所を選んで左クリック", shown);
+		// The mix of turns and slides leaves every block on the grid, carrying its enemy.
+		Puzzle.Block[] blocks = Object.FindObjectsOfType<Puzzle.Block>();
+		Assert.Equal(26, blocks.Length);
+		foreach (Puzzle.Block b in blocks)
+		{
+			Vector3 p = b.transform.position;
+			Assert.Equal(new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), Mathf.Round(p.z)), p);
+			Assert.Equal(p, b.enemy.transform.position);
+		}
+		Assert.Equal(2, blocks.Count(b => b.enemy.enemyType == Enemy.TYPE.LEADER));
+		shown = "";
+		foreach (Vector3 p in Blocks(play, "リーダー")) shown += Strike(play, p);
+		Assert.Contains("リーダーを倒した / 敵のリーダーをすべて倒した", shown);
+
+		Assert.True(Data.player.stages[0].isClear);
+		Assert.Equal(2, Data.player.stages[0].breakBlocks[Enemy.TYPE.LEADER]);
+		shown = play.Run("key Z", "wait 1");
+		Assert.Contains("Result", shown);
+	}
+
+	[Fact]
+	public void AnEnemyStrikeAtZeroHpEndsTheGameOnTheTitle()
+	{
+		Play play = Round(new Endless.STAGE("AmountEasy", 3, 2, 99, 99, 1, 0, 0, 0, 0, 0, "mix3"));
+		play.Run("press Start", "wait 10");
+		List<Vector3> normals = Blocks(play, "マト");
+		string shown = "";
+		for (int i = 0; i < 3; i++) shown += Strike(play, normals[i]);
+
+		Assert.Contains("そして世界は赤く染まった", shown);
+		Assert.Contains("se GameOver", shown);
+		Assert.Equal(0, Data.player.hp);
+		play.Run("key Z", "wait 1");
+		Assert.Equal("Title", Play.scene);
+		Assert.Empty(Data.player.stages.Single().answers);
+	}
+}
