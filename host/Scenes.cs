@@ -14,6 +14,8 @@ public static partial class Scenes
 	{
 		Engine.Register("TitleAnimation", TitleAnimation);
 		Engine.Register("Title", Title);
+		Engine.Register("LevelSelect", LevelSelect);
+		Engine.Register("Endless", Endless);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>
