@@ -16,6 +16,8 @@ public static partial class Scenes
 		Engine.Register("Title", Title);
 		Engine.Register("Puzzle", Puzzle);
 		Engine.Register("CameraMove", CameraMove);
+		Engine.Register("LevelSelect", LevelSelect);
+		Engine.Register("Endless", Endless);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>
