@@ -627,29 +627,29 @@ namespace Result{
 				// Shell block count minus misses: size 3 gives 27 - 1 = 26 blocks.
 				int count = size * size * size - (size - 2) * (size - 2) * (size - 2)- Data.stage.enemyMissNum;
 				int[] nums = new int[4];
-				// Each type's expected count is capped by what remains, in the order NORMAL, MP,
-				// HP; LEADER gets the rest.
+				// Each type's expected count is capped by what remains, in the order
+				// Cube.SetBombAndItem places them: LEADER, HP+SHP, MP+SMP; NORMAL gets the rest.
 				for(int i=0;i<nums.Length;i++){
 					int max = 0;
 					switch(i){
 					case 0:
 						max = count;
-						nums[(int)Enemy.TYPE.NORMAL] = Mathf.Clamp(Data.stage.bombNum, 0, max);
+						nums[(int)Enemy.TYPE.LEADER] = Mathf.Clamp(Data.stage.bombNum, 0, max);
 						break;
 					case 1:
-						max = count - nums[(int)Enemy.TYPE.NORMAL];
-						nums[(int)Enemy.TYPE.MP] = Mathf.Clamp(Data.stage.enemyMpNum, 0, max);
+						max = count - nums[(int)Enemy.TYPE.LEADER];
+						nums[(int)Enemy.TYPE.HP] = Mathf.Clamp(Data.stage.enemyHpNum + Data.stage.enemySHpNum, 0, max);
 						break;
 					case 2:
-						max = count - nums[(int)Enemy.TYPE.NORMAL];
-						max -= nums[(int)Enemy.TYPE.MP];
-						nums[(int)Enemy.TYPE.HP] = Mathf.Clamp(Data.stage.enemyHpNum, 0, max);
+						max = count - nums[(int)Enemy.TYPE.LEADER];
+						max -= nums[(int)Enemy.TYPE.HP];
+						nums[(int)Enemy.TYPE.MP] = Mathf.Clamp(Data.stage.enemyMpNum + Data.stage.enemySMpNum, 0, max);
 						break;
 					case 3:
-						max = count - nums[(int)Enemy.TYPE.NORMAL];
+						max = count - nums[(int)Enemy.TYPE.LEADER];
 						max -= nums[(int)Enemy.TYPE.MP];
 						max -= nums[(int)Enemy.TYPE.HP];
-						nums[(int)Enemy.TYPE.LEADER] = Mathf.Clamp(max, 0, max);
+						nums[(int)Enemy.TYPE.NORMAL] = Mathf.Clamp(max, 0, max);
 						break;
 					}
 				}
