@@ -14,6 +14,7 @@ public static partial class Scenes
 	{
 		Engine.Register("TitleAnimation", TitleAnimation);
 		Engine.Register("Title", Title);
+		Engine.Register("Result", Result);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>
