@@ -18,6 +18,7 @@ public static partial class Scenes
 		Engine.Register("CameraMove", CameraMove);
 		Engine.Register("LevelSelect", LevelSelect);
 		Engine.Register("Endless", Endless);
+		Engine.Register("Result", Result);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>
