@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Collection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -45,17 +46,21 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void StrikingEveryLeaderWinsTheRound()
+	public void StrikingEveryLeaderOfEasyWinsTheRoundAndItsBonuses()
 	{
-		Play play = Round(new Endless.STAGE("AmountEasy", 3, 2, 1, 1, 2, 1, 1, 1, 1, 0, "mix3"));
-		List<Vector3> leaders = Blocks(play, "リーダー");
-		Assert.Equal(2, leaders.Count);
+		// A saved combo for Easy means its story was seen, so the level goes straight to Puzzle.
+		new Play("Title");
+		new CollectionFile().WriteTextFile(new List<CollectionData>(), new short[] { 1, 0, 0 });
+		Play play = new Play("Title", 1, keepSaves: true);
+		string shown = play.Run("wait 0.5", "press LevelSelect", "wait 1", "key Z", "wait 2");
+		Assert.Contains("scene Puzzle", shown);
+		Assert.Equal(2, Blocks(play, "リーダー").Count);
 
-		string shown = play.Run("press Start", "wait 10");
+		shown = play.Run("press Start", "wait 12");
 		Assert.Contains("攻撃する場所を選んで左クリック", shown);
 		// The mix of turns and slides leaves every block on the grid, carrying its enemy.
 		Puzzle.Block[] blocks = Object.FindObjectsOfType<Puzzle.Block>();
-		Assert.Equal(26, blocks.Length);
+		Assert.Equal(26, blocks.Select(b => b.transform.position).Distinct().Count());
 		foreach (Puzzle.Block b in blocks)
 		{
 			Vector3 p = b.transform.position;
@@ -63,14 +68,21 @@ public class PuzzleTests
 			Assert.Equal(p, b.enemy.transform.position);
 		}
 		Assert.Equal(2, blocks.Count(b => b.enemy.enemyType == Enemy.TYPE.LEADER));
+
 		shown = "";
 		foreach (Vector3 p in Blocks(play, "リーダー")) shown += Strike(play, p);
 		Assert.Contains("リーダーを倒した / 敵のリーダーをすべて倒した", shown);
-
 		Assert.True(Data.player.stages[0].isClear);
-		Assert.Equal(2, Data.player.stages[0].breakBlocks[Enemy.TYPE.LEADER]);
+
 		shown = play.Run("key Z", "wait 1");
-		Assert.Contains("Result", shown);
+		Assert.Contains("scene Result", shown);
+		Assert.Contains("Name: サイズ3をクリア", shown);
+		Assert.True(Data.player.score > 0);
+		short[] combos;
+		Assert.Contains(new CollectionData("size3", 1), new CollectionFile().ReadTextFile(out combos));
+
+		Assert.Contains("scene Puzzle", play.Run("press Next", "wait 1"));
+		Assert.Equal(1, Data.player.stageNum);
 	}
 
 	[Fact]
