@@ -13,6 +13,12 @@ public static partial class Scenes
 	private static GameObject explosionPrefab;
 	private static Material[] blockMaterials;
 	private static GameObject[] enemyPrefabs;
+	private static GameObject nodePrefab;
+	private static GameObject lineHintTextPrefab;
+	private static GameObject markPrefab;
+	private static GameObject freeHintCanvasPrefab;
+	private static GameObject freeHintTextPrefab;
+	private static Material xRayMaterial;
 
 	/// <summary>The prefabs and materials, made once and kept as the project's assets are.</summary>
 	private static void CreateAssets()
@@ -37,6 +43,34 @@ public static partial class Scenes
 			Enemy<EnemyLeader>("Leader", "hitLeader", false), Enemy<EnemyHp>("HP", "hitHp", false), Enemy<EnemyHp>("SHP", "hitHp", true),
 			Enemy<EnemyMp>("MP", "hitMp", false), Enemy<EnemyMp>("SMP", "hitMp", true), Enemy<EnemyNormal>("Normal", "hitNormal", false),
 		};
+
+		nodePrefab = Build.MakeUI("Node", null, typeof(Puzzle.Node), typeof(Toggle), typeof(Animator));
+		Puzzle.Node node = nodePrefab.GetComponent<Puzzle.Node>();
+		Toggle toggle = nodePrefab.GetComponent<Toggle>();
+		toggle.onValueChanged.AddListener(node.OnValueChanged);
+		Build.Set(node, "toggle", toggle);
+		Build.Set(node, "itemName", Build.Label("Name", nodePrefab.transform, ""));
+		Build.Set(node, "need", Build.Label("Need", nodePrefab.transform, ""));
+		Build.Set(node, "textNormalColor", Color.white);
+		Build.Set(node, "textDisableColor", Color.gray);
+		Engine.MakePrefab(nodePrefab);
+
+		lineHintTextPrefab = Build.Make("LineHintText", null, typeof(LineHintPrefab));
+		Build.Set(lineHintTextPrefab.GetComponent<LineHintPrefab>(), "txt1", Build.Label("Text1", lineHintTextPrefab.transform, ""));
+		Build.Set(lineHintTextPrefab.GetComponent<LineHintPrefab>(), "txt2", Build.Label("Text2", lineHintTextPrefab.transform, ""));
+		Engine.MakePrefab(lineHintTextPrefab);
+
+		markPrefab = Build.Make("Mark", null, typeof(MarkPrefab));
+		markPrefab.tag = "Mark";
+		Build.Make("Model", markPrefab.transform, typeof(MeshRenderer)).GetComponent<Renderer>().material = new Material("Mark");
+		Build.Set(markPrefab.GetComponent<MarkPrefab>(), "colors", new[] { Color.red, Color.white });
+		Engine.MakePrefab(markPrefab);
+
+		freeHintCanvasPrefab = Build.MakeUI("FreeHintCanvas", null);
+		Build.MakeUI("Panel", freeHintCanvasPrefab.transform, typeof(FreeHintSizeFitter));
+		Engine.MakePrefab(freeHintCanvasPrefab);
+		freeHintTextPrefab = Engine.MakePrefab(Build.Label("FreeHintText", null, "").gameObject);
+		xRayMaterial = new Material("XRay");
 
 		foreach (string level in new[] { "Easy", "Normal", "Hard" })
 		{
@@ -92,15 +126,39 @@ public static partial class Scenes
 		Build.Set(menu, "enemyInfo", Build.Label("EnemyInfo", canvas.transform, ""));
 		Build.Set(menu, "start", Build.Button("Start", canvas.transform, "スタート", root.OnStart));
 		Build.Set(menu, "item", Build.Button("Item", canvas.transform, "魔法", root.OnItem));
-		Build.Set(menu, "itemCancel", Build.Button("ItemCancel", canvas.transform, "キャンセル", null));
+		GameObject itemMenuObject = Build.MakeUI("ItemMenu", canvas.transform, typeof(Puzzle.ItemMenu));
+		Puzzle.ItemMenu itemMenu = itemMenuObject.GetComponent<Puzzle.ItemMenu>();
+		GameObject scrollView = Build.MakeUI("ScrollView", itemMenuObject.transform);
+		Build.Set(itemMenu, "menu", menu);
+		Build.Set(itemMenu, "scrollView", scrollView.transform);
+		Build.Set(itemMenu, "content", Build.MakeUI("Content", scrollView.transform, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>());
+		Build.Set(itemMenu, "nodePrefab", nodePrefab.transform);
+		Build.Set(itemMenu, "explanation", Build.Label("Explanation", Build.MakeUI("ExplanationPanel", itemMenuObject.transform).transform, ""));
+		Build.Set(root, "itemMenu", itemMenu);
+		Build.Set(menu, "itemCancel", Build.Button("ItemCancel", canvas.transform, "キャンセル", itemMenu.OnCancel));
 		Build.Set(menu, "itemUseCancel", Build.Button("ItemUseCancel", canvas.transform, "キャンセル", null));
 		Build.Set(menu, "damageImage", Build.Image("Damage", canvas.transform));
+
+		Build.MakeUI("LineHintCanvas", null).tag = "LineHint";
 
 		GameObject gameOver = Build.MakeUI("GameOverCanvas", null, typeof(GameOverCanvas));
 		Image gameOverImage = Build.Image("GameOver", gameOver.transform);
 		gameOverImage.gameObject.SetActive(false);
 		Build.Set(gameOver.GetComponent<GameOverCanvas>(), "image", gameOverImage);
 		Build.Set(root, "gameOverCanvas", gameOver.GetComponent<GameOverCanvas>());
+	}
+
+	/// <summary>What the magic items on the Data object show and place.</summary>
+	private static void SetItemAssets(GameObject data)
+	{
+		CreateAssets();
+		Build.Set(data.GetComponent<FreeHint>(), "freeHintCanvas", freeHintCanvasPrefab);
+		Build.Set(data.GetComponent<FreeHint>(), "freeHintText", freeHintTextPrefab);
+		Build.Set(data.GetComponent<LineHint>(), "textPrefab", lineHintTextPrefab);
+		Build.Set(data.GetComponent<Marking>(), "markPrefab", markPrefab);
+		Build.Set(data.GetComponent<XRay>(), "blockMaterial", xRayMaterial);
+		Build.Set(data.GetComponent<XRay>(), "startAlpha", 255);
+		Build.Set(data.GetComponent<XRay>(), "endAlpha", 60);
 	}
 
 	/// <summary>A bar with its name and its current and maximum values.</summary>

@@ -38,6 +38,7 @@ public static partial class Scenes
 		Build.Set(data.GetComponent<ReadMagicCost>(), "readText", true);
 		Build.Set(data.GetComponent<ReadMagicCost>(), "text", Build.Text("StageText/magic.txt"));
 		Build.Set(data.GetComponent<SaveData>(), "explanationText", Build.Text("Resources/explanation.txt"));
+		SetItemAssets(data);
 	}
 
 	private static GameObject MainCamera(Vector3 position, Vector3 lookAt)

@@ -125,7 +125,7 @@ public class Session
 	{
 		Transform parent = text.transform.parent;
 		string name = parent == null ? text.name : parent.name + "/" + text.name;
-		output.WriteLine("text " + name + ": " + text.text.Replace("\n", " / "));
+		output.WriteLine("text " + name + ": " + text.text.Replace("\n", " / ") + (text.color == Color.gray ? " (grey)" : ""));
 	}
 
 	/// <summary>Prints a scene load, each active Text whose words changed, and the sounds started.</summary>
@@ -140,8 +140,9 @@ public class Session
 		foreach (Text text in Object.FindObjectsOfType<Text>())
 		{
 			string before;
-			if (shown.TryGetValue(text, out before) ? before == text.text : text.text == string.Empty) continue;
-			shown[text] = text.text;
+			string now = text.text + (text.color == Color.gray ? " (grey)" : "");
+			if (shown.TryGetValue(text, out before) ? before == now : text.text == string.Empty) continue;
+			shown[text] = now;
 			Print(text);
 		}
 		foreach (string sound in AudioSource.started)

@@ -162,7 +162,8 @@ public class Marking : Item
     }
 
     /// <summary>
-    /// Cancel destroys the unplaced mark without calling BaseUse, so the item is not consumed.
+    /// Cancel destroys the unplaced mark without calling BaseUse, so the item is not consumed; the
+    /// mark is unhooked first, since it was never counted in marks.
     /// </summary>
     private void SelectBlock()
     {
@@ -170,6 +171,7 @@ public class Marking : Item
         {
             if( mark != null )
             {
+                mark.GetComponent<MarkPrefab>().SetMarking( null );
                 Destroy( mark );
             }
             nextStep = STEP.WAIT;

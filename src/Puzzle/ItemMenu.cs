@@ -292,10 +292,10 @@ namespace Puzzle
                                 case 6:
                                     i += 4;
                                     break;
-                                // Down from the bottom row wraps upward; the targets for 8 and 9
-                                // do not follow the same column pattern as the rest of the table.
+                                // Down from the bottom row wraps to the top row in the same
+                                // column; 7 has no cell below it and wraps to 3.
                                 case 7: i = 3; break;
-                                case 8: i = 4; break;
+                                case 8: i = 0; break;
                                 case 9: i = 1; break;
                                 case 10: i = 2; break;
                             }

@@ -7,44 +7,6 @@ using Object = UnityEngine.Object;
 
 public class PuzzleTests
 {
-	/// <summary>Starts a round of one stage, as the level select sets it up.</summary>
-	private static Play Round(Endless.STAGE stage, int seed = 1)
-	{
-		Play play = new Play("Title", seed);
-		play.Run("wait 0.1");
-		Data.player.GameReset("StatusEasy");
-		Data.player.mode = PlayerData.MODE.LEVEL;
-		Data.levelStage.SetStages("Easy", stage);
-		Application.LoadLevel("Puzzle");
-		play.Run("wait 2");
-		return play;
-	}
-
-	private static List<Vector3> Blocks(Play play, string enemy)
-	{
-		return play.Run("cube").Split('\n').Select(l => l.Split(' ')).Where(w => w.Length == 6 && w[5].Trim() == enemy)
-			.Select(w => new Vector3(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]))).ToList();
-	}
-
-	/// <summary>Turns the camera with the arrow keys until the block at p is the one under the mouse there.</summary>
-	private static void Face(Play play, Vector3 p)
-	{
-		for (int i = 0; i < 24; i++)
-		{
-			Vector3 s = Camera.main.WorldToScreenPoint(p);
-			RaycastHit hit;
-			if (Physics.Raycast(Camera.main.ScreenPointToRay(s), out hit, Mathf.Infinity, LayerMask.GetMask("Block")) && hit.transform.position == p) return;
-			play.Run(i % 8 == 7 ? "key UpArrow" : "key RightArrow", "wait 0.5");
-		}
-		Assert.Fail("block at " + p + " is never in view");
-	}
-
-	private static string Strike(Play play, Vector3 p)
-	{
-		Face(play, p);
-		return play.Run(string.Format("pick {0} {1} {2}", p.x, p.y, p.z), "wait 0.1", "key Z", "wait 0.1");
-	}
-
 	[Fact]
 	public void StrikingEveryLeaderOfEasyWinsTheRoundAndItsBonuses()
 	{
@@ -54,7 +16,7 @@ public class PuzzleTests
 		Play play = new Play("Title", 1, keepSaves: true);
 		string shown = play.Run("wait 0.5", "press LevelSelect", "wait 1", "key Z", "wait 2");
 		Assert.Contains("scene Puzzle", shown);
-		Assert.Equal(2, Blocks(play, "リーダー").Count);
+		Assert.Equal(2, Round.Blocks(play, "リーダー").Count);
 
 		shown = play.Run("press Start", "wait 12");
 		Assert.Contains("攻撃する場所を選んで左クリック", shown);
@@ -70,7 +32,7 @@ public class PuzzleTests
 		Assert.Equal(2, blocks.Count(b => b.enemy.enemyType == Enemy.TYPE.LEADER));
 
 		shown = "";
-		foreach (Vector3 p in Blocks(play, "リーダー")) shown += Strike(play, p);
+		foreach (Vector3 p in Round.Blocks(play, "リーダー")) shown += Round.Strike(play, p);
 		Assert.Contains("リーダーを倒した / 敵のリーダーをすべて倒した", shown);
 		Assert.True(Data.player.stages[0].isClear);
 
@@ -88,11 +50,11 @@ public class PuzzleTests
 	[Fact]
 	public void AnEnemyStrikeAtZeroHpEndsTheGameOnTheTitle()
 	{
-		Play play = Round(new Endless.STAGE("AmountEasy", 3, 2, 99, 99, 1, 0, 0, 0, 0, 0, "mix3"));
+		Play play = Round.Start(new Endless.STAGE("AmountEasy", 3, 2, 99, 99, 1, 0, 0, 0, 0, 0, "mix3"));
 		play.Run("press Start", "wait 10");
-		List<Vector3> normals = Blocks(play, "マト");
+		List<Vector3> normals = Round.Blocks(play, "マト");
 		string shown = "";
-		for (int i = 0; i < 3; i++) shown += Strike(play, normals[i]);
+		for (int i = 0; i < 3; i++) shown += Round.Strike(play, normals[i]);
 
 		Assert.Contains("そして世界は赤く染まった", shown);
 		Assert.Contains("se GameOver", shown);
