@@ -19,6 +19,9 @@ public static partial class Scenes
 		Engine.Register("LevelSelect", LevelSelect);
 		Engine.Register("Endless", Endless);
 		Engine.Register("Result", Result);
+		Engine.Register("Ranking", Ranking);
+		Engine.Register("Collection", Collection);
+		Engine.Register("MakePerfectCollection", MakePerfectCollection);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>

@@ -100,15 +100,26 @@ public class Session
 
 	private static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
-	/// <summary>Clicks the Nth active Button, Toggle, InputField or EventTrigger of that name.</summary>
+	/// <summary>
+	/// Clicks the Nth active Button, Toggle, InputField or EventTrigger of that name; the pointer
+	/// enters it first. As the event system does, an exception in a handler is logged.
+	/// </summary>
 	private void Press(string name, int n)
 	{
 		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
 			.Where(g => g.name == name && (g.GetComponent<Selectable>() != null || g.GetComponent<EventTrigger>() != null))
 			.Skip(n - 1).FirstOrDefault();
 		if (go == null) throw new ArgumentException("nothing to press is called " + name);
-		if (go.GetComponent<Selectable>() != null) go.GetComponent<Selectable>().OnPointerClick();
-		if (go.GetComponent<EventTrigger>() != null) go.GetComponent<EventTrigger>().Fire(EventTriggerType.PointerClick);
+		try
+		{
+			if (go.GetComponent<EventTrigger>() != null) go.GetComponent<EventTrigger>().Fire(EventTriggerType.PointerEnter);
+			if (go.GetComponent<Selectable>() != null) go.GetComponent<Selectable>().OnPointerClick();
+			if (go.GetComponent<EventTrigger>() != null) go.GetComponent<EventTrigger>().Fire(EventTriggerType.PointerClick);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
 	}
 
 	private void Look()

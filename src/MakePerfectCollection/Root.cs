@@ -1,15 +1,34 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
+using Collection;
 
 namespace MakePerfectCollection
 {
     /// <summary>
-    /// Reads explanation entries from a text asset, five lines per entry.
+    /// Reads explanation entries from a text asset, five lines per entry, and saves every one of
+    /// them as earned in each of its modes.
     /// </summary>
     public class Root : MonoBehaviour
     {
         [SerializeField]
         private TextAsset explanationText;
+
+        void Start()
+        {
+            var list = ReadExplanationText();
+            if (list == null)
+            {
+                return;
+            }
+
+            // A key listed twice is saved once with its modes joined, as the save holds each key
+            // once; the saved combos are written back unchanged.
+            Data.save.collections = list.GroupBy(x => x.key)
+                                        .Select(x => new CollectionData(x.Key, x.Aggregate(0, (mode, e) => mode | e.mode)))
+                                        .ToList();
+            Data.save.SaveCollectionFile();
+        }
 
         private List<SaveData.Explanation> ReadExplanationText()
         {

@@ -13,10 +13,10 @@ using TYPE = Enemy.TYPE;
 public class ResultTests
 {
 	// Stage N1 of stage.txt at its lower values: size 3 less 1 block, 3 leaders, 1+1 HP, 1+1 MP.
-	private static readonly Endless.STAGE n1 = new Endless.STAGE("AmountNormal", 3, 3, 1, 2, 3, 1, 1, 1, 1, 1, "mix3");
+	internal static readonly Endless.STAGE n1 = new Endless.STAGE("AmountNormal", 3, 3, 1, 2, 3, 1, 1, 1, 1, 1, "mix3");
 
 	/// <summary>A game of level (as LevelSelect starts it) at stage index, with that stage's data set as Puzzle sets it.</summary>
-	private static PlayerData.StagePlayerData Level(Play play, string level, string statusID, int index, params Endless.STAGE[] stages)
+	internal static PlayerData.StagePlayerData Level(Play play, string level, string statusID, int index, params Endless.STAGE[] stages)
 	{
 		play.Run("wait 0.1");
 		Data.player.GameReset(statusID);
@@ -31,7 +31,7 @@ public class ResultTests
 	}
 
 	/// <summary>A won round: one resting camera view, each turn's blocks struck, cleared on turn turns.</summary>
-	private static void Won(PlayerData.StagePlayerData record, int turns, float seconds, params TYPE[][] struck)
+	internal static void Won(PlayerData.StagePlayerData record, int turns, float seconds, params TYPE[][] struck)
 	{
 		record.cameraPositions.Add(new Vector3(10f, 60f, 0f));
 		foreach (TYPE[] turn in struck)
@@ -100,7 +100,7 @@ public class ResultTests
 		short[] combos;
 		Assert.Equal(4, Saved(out combos)["hard"]);
 		Assert.Equal(new short[] { 0, 0, 5 }, combos);
-		Assert.Contains("'Ranking'", Next(play));
+		Assert.Equal("scene Ranking", Next(play));
 	}
 
 	[Fact]
