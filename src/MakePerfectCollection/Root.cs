@@ -22,11 +22,9 @@ namespace MakePerfectCollection
                 return;
             }
 
-            // A key listed twice is saved once with its modes joined, as the save holds each key
-            // once; the saved combos are written back unchanged.
-            Data.save.collections = list.GroupBy(x => x.key)
-                                        .Select(x => new CollectionData(x.Key, x.Aggregate(0, (mode, e) => mode | e.mode)))
-                                        .ToList();
+            // Every entry is saved as earned in all of its modes; the saved combos are written
+            // back unchanged.
+            Data.save.collections = list.Select(x => new CollectionData(x.key, x.mode)).ToList();
             Data.save.SaveCollectionFile();
         }
 
