@@ -29,7 +29,7 @@ namespace Result{
 				switch(mode){
 					case PlayerData.MODE.LEVEL:
 					// The last stage of the level counts as LARGE, every earlier stage as SMALL;
-					// non-Normal modes give NONE.
+					// other modes give NONE.
 					if(Data.player.stageNum >= Data.levelStage.length - 1){
 						type = TYPE.LARGE;
 					}else{
