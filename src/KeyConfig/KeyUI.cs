@@ -5,7 +5,7 @@ using System.Linq;
 namespace KeyConfig
 {
     /// <summary>
-    /// Builds one rebinding row per key, skipping the NUM count entry.
+    /// Builds one rebinding row per action, skipping NONE and the NUM count entry.
     /// </summary>
     public class KeyUI : MonoBehaviour
     {
@@ -23,7 +23,8 @@ namespace KeyConfig
             foreach (var key in System.Enum.GetValues(typeof(KeyData.KEY)))
             {
                 var k = (KeyData.KEY)key;
-                if(k != KeyData.KEY.NUM)
+                // NONE is no action (nothing binds it, saves it or names it), so it gets no row.
+                if(k != KeyData.KEY.NONE && k != KeyData.KEY.NUM)
                 {
                     var node = Instantiate(nodePrefab).GetComponent<Node>();
                     // Each row gets the overload that ignores itself, so one row can finish its
