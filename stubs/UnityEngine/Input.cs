@@ -35,8 +35,9 @@ namespace UnityEngine
 			mouse = false;
 		}
 
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		// Mouse button 0 is also the key Mouse0, as in Unity.
+		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) || key == KeyCode.Mouse0 && mouse; }
+		public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
 		public static bool anyKeyDown { get { return keys.Count > 0 || mouse; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouse; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouse; }
