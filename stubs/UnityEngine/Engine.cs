@@ -216,6 +216,8 @@ namespace UnityEngine
 				if (c.stack.Count == 0)
 				{
 					Finish(c);
+					// As in Unity, a coroutine waiting on this one goes on at once, in the same frame.
+					if (c.waiter != null && !c.waiter.done && c.waiter.waitFor == c) Step(c.waiter);
 					return;
 				}
 				IEnumerator top = c.stack.Peek();
@@ -243,6 +245,7 @@ namespace UnityEngine
 					continue;
 				}
 				c.waitFor = y;
+				if (y is Coroutine) ((Coroutine)y).waiter = c;
 				c.lastFrame = Time.frameCount;
 				if (y is WaitForSeconds) c.waitUntil = Time.time + ((WaitForSeconds)y).seconds;
 				return;

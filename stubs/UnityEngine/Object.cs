@@ -117,6 +117,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
+		internal Coroutine waiter;
 		internal float waitUntil;
 		internal int lastFrame = -1;
 		internal bool done = false;
