@@ -22,6 +22,8 @@ public static partial class Scenes
 		Engine.Register("Ranking", Ranking);
 		Engine.Register("Collection", Collection);
 		Engine.Register("MakePerfectCollection", MakePerfectCollection);
+		Engine.Register("Story", Story);
+		Engine.Register("Galley", Galley);
 	}
 
 	/// <summary>The persistent object tagged Data, with every table and the magic items.</summary>

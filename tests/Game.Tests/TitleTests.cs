@@ -25,9 +25,10 @@ public class TitleTests
 		Assert.Equal("Galley", Selectable.selected.name);
 
 		shown = play.Run("key Z", "wait 1");
-		Assert.Contains("Galley", shown);
+		Assert.Contains("scene Galley", shown);
 		Assert.Contains("se choice", shown);
 
+		Assert.Contains("scene Title", play.Run("key Escape", "wait 0.1"));
 		play.Run("key Escape");
 		Assert.True(play.session.quit);
 	}
