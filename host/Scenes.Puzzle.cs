@@ -124,8 +124,10 @@ public static partial class Scenes
 		Build.Set(menu, "score", Build.Label("Score", canvas.transform, ""));
 		Build.Set(menu, "timer", Build.Label("Timer", canvas.transform, ""));
 		Build.Set(menu, "enemyInfo", Build.Label("EnemyInfo", canvas.transform, ""));
-		Build.Set(menu, "start", Build.Button("Start", canvas.transform, "スタート", root.OnStart));
-		Build.Set(menu, "item", Build.Button("Item", canvas.transform, "魔法", root.OnItem));
+		Button start = Build.Button("Start", canvas.transform, "スタート", root.OnStart);
+		Build.Set(menu, "start", start);
+		Button item = Build.Button("Item", canvas.transform, "魔法", root.OnItem);
+		Build.Set(menu, "item", item);
 		GameObject itemMenuObject = Build.MakeUI("ItemMenu", canvas.transform, typeof(Puzzle.ItemMenu));
 		Puzzle.ItemMenu itemMenu = itemMenuObject.GetComponent<Puzzle.ItemMenu>();
 		GameObject scrollView = Build.MakeUI("ScrollView", itemMenuObject.transform);
@@ -135,8 +137,12 @@ public static partial class Scenes
 		Build.Set(itemMenu, "nodePrefab", nodePrefab.transform);
 		Build.Set(itemMenu, "explanation", Build.Label("Explanation", Build.MakeUI("ExplanationPanel", itemMenuObject.transform).transform, ""));
 		Build.Set(root, "itemMenu", itemMenu);
-		Build.Set(menu, "itemCancel", Build.Button("ItemCancel", canvas.transform, "キャンセル", itemMenu.OnCancel));
-		Build.Set(menu, "itemUseCancel", Build.Button("ItemUseCancel", canvas.transform, "キャンセル", null));
+		Button itemCancel = Build.Button("ItemCancel", canvas.transform, "キャンセル", itemMenu.OnCancel);
+		Build.Set(menu, "itemCancel", itemCancel);
+		Button itemUseCancel = Build.Button("ItemUseCancel", canvas.transform, "キャンセル", null);
+		Build.Set(menu, "itemUseCancel", itemUseCancel);
+		KeyButtons(canvas, start, KeyData.KEY.MIX, item, KeyData.KEY.MAGIC, itemCancel, KeyData.KEY.MAGIC_CANSEL,
+			itemUseCancel, KeyData.KEY.MAGIC_CANSEL);
 		Build.Set(menu, "damageImage", Build.Image("Damage", canvas.transform));
 
 		Build.MakeUI("LineHintCanvas", null).tag = "LineHint";
@@ -159,6 +165,14 @@ public static partial class Scenes
 		Build.Set(data.GetComponent<XRay>(), "blockMaterial", xRayMaterial);
 		Build.Set(data.GetComponent<XRay>(), "startAlpha", 255);
 		Build.Set(data.GetComponent<XRay>(), "endAlpha", 60);
+	}
+
+	/// <summary>KeyButton on a canvas, from pairs of a button and the key that clicks it while it is shown.</summary>
+	private static void KeyButtons(GameObject canvas, params object[] bindings)
+	{
+		Build.Set(canvas.AddComponent<KeyButton>(), "buttons", Build.NestedArray(typeof(KeyButton), "ButtonData",
+			Enumerable.Range(0, bindings.Length / 2).Select(i =>
+				Build.Set(Build.Set(Build.Nested(typeof(KeyButton), "ButtonData"), "button", bindings[2 * i]), "key", bindings[2 * i + 1])).ToArray()));
 	}
 
 	/// <summary>A bar with its name and its current and maximum values.</summary>

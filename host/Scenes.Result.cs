@@ -26,7 +26,7 @@ public static partial class Scenes
 		Build.Set(scoreUI, "nodePrefab", Engine.MakePrefab(node).transform);
 		Build.Set(root, "scoreUI", scoreUI);
 
-		Build.Button("Next", canvas.transform, "次へ", root.OnNext);
+		KeyButtons(canvas, Build.Button("Next", canvas.transform, "次へ", root.OnNext), KeyData.KEY.MIX);
 	}
 
 	/// <summary>

@@ -18,7 +18,8 @@ public class PuzzleTests
 		Assert.Contains("scene Puzzle", shown);
 		Assert.Equal(2, Round.Blocks(play, "リーダー").Count);
 
-		shown = play.Run("press Start", "wait 12");
+		// Z clicks the shown Start button, as it clicks Next on the result.
+		shown = play.Run("key Z", "wait 12");
 		Assert.Contains("攻撃する場所を選んで左クリック", shown);
 		// The mix of turns and slides leaves every block on the grid, carrying its enemy.
 		Puzzle.Block[] blocks = Object.FindObjectsOfType<Puzzle.Block>();
@@ -43,7 +44,7 @@ public class PuzzleTests
 		short[] combos;
 		Assert.Contains(new CollectionData("size3", 1), new CollectionFile().ReadTextFile(out combos));
 
-		Assert.Contains("scene Puzzle", play.Run("press Next", "wait 1"));
+		Assert.Contains("scene Puzzle", play.Run("key Z", "wait 1"));
 		Assert.Equal(1, Data.player.stageNum);
 	}
 
