@@ -171,7 +171,6 @@ namespace UnityEngine
 		private Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material(string name) { this.name = name; }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
 	}
 
 	public class Renderer : Component
@@ -198,8 +197,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static Color color { get; set; }
-		public static int depth { get; set; }
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
@@ -271,7 +268,6 @@ namespace UnityEngine
 		public float speed = 1f;
 		public string state { get; private set; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void Play(string stateName) { state = stateName; }
@@ -284,8 +280,6 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public int emitted { get; private set; }
-		public void Emit(int count) { emitted += count; }
 		public void Play() { }
 		public void Stop() { }
 		public void Clear() { }

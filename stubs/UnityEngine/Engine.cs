@@ -25,8 +25,6 @@ namespace UnityEngine
 		/// <summary>Registers the code that builds a scene, under the name the game loads it by.</summary>
 		public static void Register(string sceneName, Action builder) { scenes[sceneName] = builder; }
 
-		public static bool HasScene(string sceneName) { return scenes.ContainsKey(sceneName); }
-
 		/// <summary>Builds objects as a scene does: they all exist before the first of them wakes.</summary>
 		public static void Build(Action builder)
 		{

@@ -130,8 +130,6 @@ namespace UnityEngine
 			return Engine.Live().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.Live().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
@@ -218,7 +216,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public void DetachChildren() { foreach (Transform child in children.ToArray()) child.SetParent(null, true); }
 		public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
-		public int GetSiblingIndex() { return p == null ? 0 : p.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (p == null) return;
@@ -229,18 +226,12 @@ namespace UnityEngine
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-		public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-
-		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }

@@ -37,10 +37,8 @@ namespace UnityEngine
 
 		// Mouse button 0 is also the key Mouse0, as in Unity.
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) || key == KeyCode.Mouse0 && mouse; }
-		public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
 		public static bool anyKeyDown { get { return keys.Count > 0 || mouse; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouse; }
-		public static bool GetMouseButton(int button) { return button == 0 && mouse; }
 
 		// Horizontal and Vertical also follow the arrow keys and WASD, as in Unity's input settings.
 		public static float GetAxisRaw(string axisName)
@@ -129,7 +127,6 @@ namespace UnityEngine
 		public static void Log(object message) { output.WriteLine("log: " + message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogWarning(object message) { output.WriteLine("warning: " + message); }
 		public static void LogError(object message) { output.WriteLine("error: " + message); }
 		public static void LogException(Exception e) { output.WriteLine("error: " + e); }
 		public static void Break() { }

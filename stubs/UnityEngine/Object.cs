@@ -68,12 +68,6 @@ namespace UnityEngine
 	public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
@@ -146,13 +140,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine == null) return;
-			routine.done = true;
-			coroutines.Remove(routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
@@ -164,8 +151,5 @@ namespace UnityEngine
 			invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
 		}
 
-		public void CancelInvoke() { invokes.Clear(); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

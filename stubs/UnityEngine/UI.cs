@@ -67,21 +67,18 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public Material material = new Material("Default UI Material");
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
 	public class Text : Graphic
 	{
 		public string text = string.Empty;
-		public int fontSize = 14;
 		public bool supportRichText = true;
 	}
 
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public struct ColorBlock
@@ -155,15 +152,14 @@ namespace UnityEngine.UI
 
 		protected override void Press()
 		{
-			if (isOn && group != null && !group.allowSwitchOff) return;
+			// A group keeps one toggle on, so clicking the one that is on does nothing.
+			if (isOn && group != null) return;
 			isOn = !isOn;
 		}
 	}
 
 	public class ToggleGroup : MonoBehaviour
 	{
-		public bool allowSwitchOff = false;
-
 		internal IEnumerable<Toggle> Toggles()
 		{
 			return Engine.Live().SelectMany(go => go.GetComponents<Toggle>()).Where(t => t.group == this);
@@ -209,13 +205,8 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : MonoBehaviour
 	{
-		public RectTransform content;
 		public RectTransform viewport;
 	}
 
-	public class GridLayoutGroup : MonoBehaviour
-	{
-		public Vector2 cellSize = new Vector2(100f, 100f);
-		public Vector2 spacing = Vector2.zero;
-	}
+	public class GridLayoutGroup : MonoBehaviour { }
 }

@@ -27,7 +27,7 @@ public class PuzzleTests
 		foreach (Puzzle.Block b in blocks)
 		{
 			Vector3 p = b.transform.position;
-			Assert.Equal(new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), Mathf.Round(p.z)), p);
+			Assert.Equal(new Vector3(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y), Mathf.RoundToInt(p.z)), p);
 			Assert.Equal(p, b.enemy.transform.position);
 		}
 		Assert.Equal(2, blocks.Count(b => b.enemy.enemyType == Enemy.TYPE.LEADER));
