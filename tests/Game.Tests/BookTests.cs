@@ -116,4 +116,14 @@ public class BookTests
 		Assert.Contains("text Right/Text: \n", shown);
 		Assert.DoesNotContain("se page", play.Run("key RightArrow", "wait 1", "press PageTitle(Clone) 14", "wait 1"));
 	}
+
+	[Fact]
+	public void TheStoryTextIsGroupedIntoChaptersByTheirCounts()
+	{
+		new Play("Title");
+		Assert.Equal(4, Data.story.Length);
+		Assert.Equal("第2章/キューリーとマジナス", Data.story.GetStoryInfo(1, 0).title);
+		Assert.Equal(Data.story.GetStoryInfo(3).text, Data.story.GetStoryInfo(3, 0).text);
+		Assert.Equal(string.Empty, Data.story.GetStoryInfo(0, 1).title);
+	}
 }

@@ -8,7 +8,7 @@ public class KeyConfigTests
 	private static string keyPath { get { return Path.Combine(Application.dataPath, "SaveData", "Key.txt"); } }
 
 	[Fact]
-	public void MixReboundToMIsSavedReadBackAndStartsTheTitleMenu()
+	public void MixReboundToSpaceIsSavedReadBackAndStartsTheTitleMenu()
 	{
 		Play play = new Play("Title");
 		string shown = play.Run("wait 0.5", "press KeyConfig", "wait 1");
@@ -17,18 +17,18 @@ public class KeyConfigTests
 		Assert.DoesNotContain("KeyName: None", shown);
 
 		// The first press of MIX's row listens, the key pressed is only pending, the second press saves it.
-		shown = play.Run("press Change 1", "key M");
-		Assert.Contains("text Node(Clone)/KeyName: <color=red>M</color>", shown);
+		shown = play.Run("press Change 1", "key Space");
+		Assert.Contains("text Node(Clone)/KeyName: <color=red>Space</color>", shown);
 		Assert.False(File.Exists(keyPath));
 		shown = play.Run("press Change 1");
-		Assert.Contains("text Node(Clone)/KeyName: M", shown);
-		Assert.Contains("MIX\tM", File.ReadAllText(keyPath));
+		Assert.Contains("text Node(Clone)/KeyName: Space", shown);
+		Assert.Contains("MIX\tSpace", File.ReadAllText(keyPath));
 		Assert.Contains("scene Title", play.Run("press Return", "wait 1"));
 
 		play = new Play("Title", 1, keepSaves: true);
 		play.Run("wait 0.5", "key Z", "wait 0.5");
 		Assert.Equal("Title", Play.scene);
-		shown = play.Run("key M", "wait 1");
+		shown = play.Run("key Space", "wait 1");
 		Assert.Contains("scene LevelSelect", shown);
 	}
 
@@ -47,5 +47,17 @@ public class KeyConfigTests
 
 		play.Run("key Z", "press Change 1");
 		Assert.Contains("scene Title", play.Run("key Escape", "wait 0.1"));
+	}
+
+	[Fact]
+	public void SavedKeysAreReadBackSkippingCommentsAndUnknownNamesAndMissingActionsKeepTheirDefaults()
+	{
+		new Play("Title");
+		File.WriteAllText(keyPath, "# keys\r\n#MIX\tM\r\nMIX\tSpace\r\nJUMP\tJ\nMAGIC\tNoSuchKey\nRESET   F1\n");
+		new Play("Title", 1, keepSaves: true);
+		Assert.Equal(KeyCode.Space, Data.key[KeyData.KEY.MIX]);
+		Assert.Equal(KeyCode.C, Data.key[KeyData.KEY.MAGIC]);
+		Assert.Equal(KeyCode.X, Data.key[KeyData.KEY.MAGIC_CANSEL]);
+		Assert.Equal(KeyCode.F1, Data.key[KeyData.KEY.RESET]);
 	}
 }
