@@ -38,6 +38,12 @@ public class BookTests
 
 		shown = play.Run("axis Horizontal 1", "wait 1");
 		Assert.Contains("scene Puzzle", shown);
+
+		// The chapter is seen now, so the same level goes straight to the puzzle.
+		play.Run("axis Horizontal 0", "key Escape", "wait 1", "press LevelSelect", "wait 1");
+		shown = play.Run("key Z", "wait 2");
+		Assert.DoesNotContain("scene Story", shown);
+		Assert.Contains("scene Puzzle", shown);
 	}
 
 	[Fact]
