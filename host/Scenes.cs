@@ -108,7 +108,7 @@ public static partial class Scenes
 			if (r != null && !r.enabled) continue;
 			Vector3 p = block.transform.position;
 			output.WriteLine(string.Format("block {0} {1} {2} {3} {4}", Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y), Mathf.RoundToInt(p.z),
-				r == null || r.material == null ? "-" : r.material.name, block.enemy == null ? "-" : block.enemy.enemyName));
+				r == null || r.material == null ? "-" : r.material.name, block.enemy == null ? "-" : block.enemy.enemyName) + (block.isMarking ? " mark" : ""));
 		}
 	}
 }

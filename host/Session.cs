@@ -18,6 +18,7 @@ public class Session
 	private readonly TextWriter output;
 	private Dictionary<Text, string> shown = new Dictionary<Text, string>();
 	private string scene = null;
+	private string window = null;
 
 	public bool quit { get { return Engine.quit; } }
 
@@ -29,6 +30,8 @@ public class Session
 		Random.InitState(seed);
 		Scenes.Register();
 		Engine.Start(firstScene, Scenes.CreateData);
+		// As in the player, the first frame runs before the user can act.
+		Engine.Frame();
 		Report();
 	}
 
@@ -84,6 +87,11 @@ public class Session
 				int frames = Math.Max(1, (int)Math.Ceiling(Number(args[0]) / Time.deltaTime - 1e-3));
 				for (int i = 0; i < frames && !Engine.quit; i++) Engine.Frame();
 				break;
+			case "screen":
+				if (args[0] == "full" || args[0] == "window") Screen.fullScreen = args[0] == "full";
+				else Screen.SetResolution(int.Parse(args[0], CultureInfo.InvariantCulture), int.Parse(args[1], CultureInfo.InvariantCulture), Screen.fullScreen);
+				Engine.Frame();
+				break;
 			case "look":
 				Look();
 				break;
@@ -94,7 +102,7 @@ public class Session
 				Engine.quit = true;
 				break;
 			default:
-				throw new ArgumentException("commands: key, axis, click, pick, press, type, wait, look, cube, quit");
+				throw new ArgumentException("commands: key, axis, click, pick, press, type, screen, wait, look, cube, quit");
 		}
 	}
 
@@ -126,6 +134,7 @@ public class Session
 	{
 		output.WriteLine("scene " + Application.loadedLevelName);
 		if (Selectable.selected != null && Selectable.selected.activeInHierarchy) output.WriteLine("selected " + Selectable.selected.name);
+		if (Camera.main != null) output.WriteLine("camera " + Camera.main.transform.position + " facing " + Camera.main.transform.forward);
 		foreach (Text text in Object.FindObjectsOfType<Text>())
 		{
 			if (text.text != string.Empty) Print(text);
@@ -139,7 +148,7 @@ public class Session
 		output.WriteLine("text " + name + ": " + text.text.Replace("\n", " / ") + (text.color == Color.gray ? " (grey)" : ""));
 	}
 
-	/// <summary>Prints a scene load, each active Text whose words changed, and the sounds started.</summary>
+	/// <summary>Prints a scene load, each active Text whose words changed, a change of the screen, and the sounds started.</summary>
 	private void Report()
 	{
 		if (Application.loadedLevelName != scene)
@@ -156,6 +165,9 @@ public class Session
 			shown[text] = now;
 			Print(text);
 		}
+		string size = Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full" : " window");
+		if (window != null && window != size) output.WriteLine("screen " + size);
+		window = size;
 		foreach (string sound in AudioSource.started)
 		{
 			output.WriteLine(sound.StartsWith("BGM") ? "bgm " + sound.Substring(4) : "se " + sound.Substring(3));

@@ -107,15 +107,28 @@ namespace UnityEngine
 
 	public static class Screen
 	{
+		/// <summary>The display's size, which the window takes when it goes full screen.</summary>
+		private const int displayWidth = 1920, displayHeight = 1080;
+		private static bool full;
+
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 540;
-		public static bool fullScreen { get; set; }
+
+		public static bool fullScreen
+		{
+			get { return full; }
+			set
+			{
+				if (value && !full) SetResolution(displayWidth, displayHeight, true);
+				full = value;
+			}
+		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
+			full = fullscreen;
 		}
 	}
 

@@ -185,7 +185,7 @@ public class ItemTests
 		Use(play, Marking);
 		play.Run("key Z", "wait 0.1", pick, "wait 0.1");
 		Assert.Equal(1, ((Marking)Item(Marking)).marks);
-		Assert.True(Object.FindObjectsOfType<Puzzle.Block>().Single(b => b.transform.position == p).isMarking);
+		Assert.Equal(string.Format("block {0} {1} {2} Show マト mark", p.x, p.y, p.z), Marked(play));
 
 		Use(play, Marking);
 		play.Run("key Z", "wait 0.1", pick, "wait 0.1");
@@ -193,6 +193,15 @@ public class ItemTests
 		play.Run("press ItemUseCancel", "wait 0.2");
 		Assert.Equal(1, ((Marking)Item(Marking)).marks);
 		Assert.Single(GameObject.FindGameObjectsWithTag("Mark"));
+
+		// The mark rides its block through the mix.
+		Round.ToAnswer(play);
+		Assert.EndsWith(" マト mark", Marked(play));
+	}
+
+	private static string Marked(Play play)
+	{
+		return play.Run("cube").Split('\n').Single(l => l.EndsWith(" mark"));
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Collection;
@@ -63,5 +64,21 @@ public class PuzzleTests
 		play.Run("key Z", "wait 1");
 		Assert.Equal("Title", Play.scene);
 		Assert.Empty(Data.player.stages.Single().answers);
+	}
+
+	[Fact]
+	public void AnArrowTurnsTheCameraAnEighthOfTheWayRoundTheCube()
+	{
+		Play play = new Play("CameraMove");
+		double before = Azimuth(play.Run("look"));
+		double after = Azimuth(play.Run("axis Horizontal 1", "wait 0.5", "look"));
+		Assert.InRange(after - before, 44.5, 45.5);
+	}
+
+	/// <summary>The printed camera's angle round the cube's centre line, in degrees.</summary>
+	private static double Azimuth(string look)
+	{
+		string[] xyz = look.Split('\n').Single(l => l.StartsWith("camera ")).Split('(', ')')[1].Split(',');
+		return Math.Atan2(double.Parse(xyz[2]) - 1, double.Parse(xyz[0]) - 1) * 180 / Math.PI;
 	}
 }

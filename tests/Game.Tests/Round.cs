@@ -21,7 +21,7 @@ public static class Round
 
 	public static List<Vector3> Blocks(Play play, string enemy)
 	{
-		return play.Run("cube").Split('\n').Select(l => l.Split(' ')).Where(w => w.Length == 6 && w[5].Trim() == enemy)
+		return play.Run("cube").Split('\n').Select(l => l.Split(' ')).Where(w => w.Length >= 6 && w[5].Trim() == enemy)
 			.Select(w => new Vector3(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]))).ToList();
 	}
 

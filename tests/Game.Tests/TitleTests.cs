@@ -37,14 +37,9 @@ public class TitleTests
 	public void LeavingFullScreenRestoresTheLastWindowedSize()
 	{
 		Play play = new Play("Title");
-		Screen.SetResolution(1280, 720, false);
-		play.Run("wait 0.1");
-		Screen.SetResolution(1920, 1080, true);
-		play.Run("wait 0.1");
-		Screen.fullScreen = false;
-		play.Run("wait 0.1");
-
-		Assert.Equal(1280, Screen.width);
-		Assert.Equal(720, Screen.height);
+		play.Run("screen 1280 720", "wait 0.1");
+		Assert.Contains("screen 1280x720 full", play.Run("screen full", "wait 0.1"));
+		Assert.Contains("screen 1280x720 window", play.Run("screen window", "wait 0.1"));
+		play.Run("screen 960 540");
 	}
 }
