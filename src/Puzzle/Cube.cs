@@ -107,9 +107,9 @@ namespace Puzzle
                 Axis = a;
                 Index = i;
                 Dir = d;
-                // Negative lengths are dropped before storing, which shifts later entries down one
-                // place; the array index is later read as a row coordinate.
-                blocks = b.Where(x => x >= 0).ToArray();
+                // Kept in place, negative lengths too, since the array index is read as a row
+                // coordinate; a row of length zero or less does not move.
+                blocks = b;
                 slideDir = s;
                 slideT = t;
             }
@@ -118,7 +118,7 @@ namespace Puzzle
                 Axis = a;
                 Index = i;
                 Dir = d;
-                blocks = b.Where(x => x >= 0).ToArray();
+                blocks = b;
                 slideDir = Vector3.zero;
                 slideT = Vector3.zero;
             }
@@ -268,10 +268,9 @@ namespace Puzzle
             // 0..size-1; rotations turn around this point.
             posO = Vector3.one * (size - 1) * 0.5f;
 
-            // Surface count of a size-cube minus the removed blocks; for size 4 and miss 2 this is
-            // 64-8-2 = 54. The random slots drawn below lie in 0..l-1 only, so a slot near the top
-            // of the full 56-block shell is never skipped.
-            int l = size * size * size - (size - 2) * (size - 2) * (size - 2) - miss;
+            // Surface count of a size-cube; for size 4 this is 64-8 = 56. The removed slots are
+            // drawn from all of it, so any shell position may be left empty.
+            int l = size * size * size - (size - 2) * (size - 2) * (size - 2);
             List<int> lis = new List<int>();
             while (lis.Count < miss)
             {

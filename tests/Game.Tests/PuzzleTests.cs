@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Collection;
 using UnityEngine;
@@ -64,6 +65,20 @@ public class PuzzleTests
 		play.Run("key Z", "wait 1");
 		Assert.Equal("Title", Play.scene);
 		Assert.Empty(Data.player.stages.Single().answers);
+	}
+
+	[Fact]
+	public void ANegativeSlideLengthKeepsItsRowStillAndTheLaterRowsInPlace()
+	{
+		// Every step slides rows 0, 1 and 2 of an outer face by -1, 0 and 1: only row 2, an edge, moves.
+		File.WriteAllLines(Path.Combine(Application.dataPath, "StageText", "slide3.txt"), Enumerable.Repeat("1, 1, -1, 0, 1", 5));
+		Play play = Round.Start(new Endless.STAGE("AmountEasy", 3, 7, 1, 1, 2, 1, 1, 1, 1, 0, "slide3"));
+		Puzzle.Block[] blocks = Object.FindObjectsOfType<Puzzle.Block>();
+		Vector3[] before = blocks.Select(b => b.transform.position).ToArray();
+		Round.ToAnswer(play);
+		Vector3[] moved = blocks.Select(b => b.transform.position).Where((p, i) => p != before[i]).ToArray();
+		Assert.NotEmpty(moved);
+		Assert.All(moved, p => Assert.True(new[] { p.x, p.y, p.z }.Count(c => c != 1) >= 2, p + " is off the edges"));
 	}
 
 	[Fact]
