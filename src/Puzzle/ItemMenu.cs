@@ -71,9 +71,9 @@ namespace Puzzle
         /// <summary> 動いているかどうか </summary>
         public bool isMoving
         {
-            // Stays true during NONE as well as IDLE and USE, because END drops straight back to
-            // NONE within the same frame.
-            get { return step != STEP.END; }
+            // True from SetActiveTrue until END has dropped back to NONE, which END does within
+            // the same frame.
+            get { return step != STEP.NONE || nextStep != STEP.NONE; }
         }
 
 
@@ -313,8 +313,8 @@ namespace Puzzle
                     else if (Data.key.GetKeyDown(KeyData.KEY.MAGIC) || Data.key.GetKeyDown(KeyData.KEY.MIX))
                     {
                         // active is still null if this key comes before the delayed first
-                        // highlight sets it.
-                        if (active.isInteractable)
+                        // highlight sets it; the key is then ignored.
+                        if (active != null && active.isInteractable)
                         {
                             active.OnValueChanged(true);
                             OnUse();
@@ -374,9 +374,8 @@ namespace Puzzle
                 node.Set0();
             }
 
-            // Calling this with true also calls OnUse, which asks for USE. The IDLE set just after
-            // overrides that request, so only the interactable refresh matters here.
-            OnValueChanged(true);
+            // Called with false, so only the interactable states are refreshed and nothing is used.
+            OnValueChanged(false);
 
             nextStep = STEP.IDLE;
         }

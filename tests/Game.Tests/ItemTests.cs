@@ -67,8 +67,11 @@ public class ItemTests
 		Assert.Equal(Item(8).explanation, explanation.text);
 		play.Run("axis Horizontal 1");
 		Assert.Equal(Item(5).explanation, explanation.text);
+		Puzzle.ItemMenu menu = Object.FindObjectsOfType<Puzzle.ItemMenu>().Single();
+		Assert.True(menu.isMoving);
 		play.Run("key X", "press ItemCancel", "wait 0.2");
 		Assert.False(GameObject.Find("ScrollView") != null);
+		Assert.False(menu.isMoving);
 	}
 
 	[Fact]
