@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Combination tables are loaded on demand, one file or resource per key, and cached after the
@@ -36,12 +37,16 @@ public class ReadMix
 				return;
 			}
 		}
-		// Falls back to a Resources asset named after the key; if that is also missing, nothing is
-		// cached for the key.
+		// Falls back to a Resources asset named after the key; if that is also missing, an empty
+		// table is cached for the key.
 		TextAsset ta = Resources.Load<TextAsset>(ID);
 		if (ta != null) 
 		{
 			ReadText(ID, ta.text);
+		}
+		else
+		{
+			ReadText(ID, string.Empty);
 		}
 	}
 	
@@ -114,13 +119,13 @@ public class ReadMix
 					// The first number on a line becomes mode and the second becomes leader, each
 					// clamped to 0..1, and each ends its group; the numbers after them become line
 					// directions.
-					if (!mode.HasValue && float.TryParse(cc, out d))
+					if (!mode.HasValue && float.TryParse(cc, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
 					{
 						mode = Mathf.Clamp01(d);
 						break;
 					}
 					
-					if (!leader.HasValue && float.TryParse(cc, out d))
+					if (!leader.HasValue && float.TryParse(cc, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
 					{
 						leader = Mathf.Clamp01(d);
 						break;
