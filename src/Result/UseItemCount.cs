@@ -67,8 +67,8 @@ namespace Result
 			}
 		}
 		/// <summary>
-		/// Takes the first count+1 keys, which assumes count ≤ max, true only when isReached held.
+		/// Key magic{i} is reached with at most i uses, so count uses reach magic{count} to magic{max}.
 		/// </summary>
-		public override string[] reachedKeys { get { return allKeys.Take(count + 1).ToArray(); } }
+		public override string[] reachedKeys { get { return allKeys.Skip(count).ToArray(); } }
 	}
 }

@@ -120,7 +120,7 @@ public class RecordsTests
 
 		play = new Play("Title", 1, keepSaves: true);
 		string shown = play.Run("wait 0.5", "press Collection", "wait 1");
-		Assert.Contains("text BonusUI/RateValue: 28 %", shown); // the 11 keys saved, of Easy's 39
+		Assert.Contains("text BonusUI/RateValue: 41 %", shown); // the 16 keys saved, of Easy's 39
 		Assert.Contains("text Node(Clone)/Name: サイズ3をクリア", shown);
 		Assert.Contains("text Node(Clone)/Name: 1ターンでクリア", shown);
 	}

@@ -80,7 +80,7 @@ public class ResultTests
 			content.Cast<Transform>().Select(n => n.Find("Name").GetComponent<Text>().text + " " + n.Find("Score").GetComponent<Text>().text));
 
 		short[] combos;
-		Assert.Equal(new[] { "ave 2", "dontmove 2", "lonly 2", "magic0 2", "nomiss 2", "notuse 2", "size3 3", "time180 2", "time300 2", "time60 2", "turn1 2" },
+		Assert.Equal(new[] { "ave 2", "dontmove 2", "lonly 2", "magic0 2", "magic1 2", "magic2 2", "magic3 2", "magic4 2", "magic5 2", "nomiss 2", "notuse 2", "size3 3", "time180 2", "time300 2", "time60 2", "turn1 2" },
 			Saved(out combos).Select(x => x.Key + " " + x.Value).OrderBy(x => x, System.StringComparer.Ordinal));
 
 		Assert.Equal("scene Puzzle", Next(play));
