@@ -117,7 +117,10 @@ namespace Story
                     SetPage(Data.story.GetStoryInfo(pages[pageIndex]));
                     break;
                 case STATE.CLOSE:
+                    // Close only runs when turning past the last page, so the book now lies
+                    // closed at its back cover, as when the turn runs to its end.
                     FinishClose();
+                    pageIndex = pages.Count;
                     break;
             }
             // A skipped page counts as read, so its text will not be typed out again.
@@ -510,8 +513,9 @@ namespace Story
                 for (int i = 0; i < -add; i++)
                 {
                     AudioManager.Instance.PlaySE("page");
-                    // Going back stops at index 0, so the remaining steps only play the sound.
-                    if (pageIndex == 0) continue;   // 0まで戻ればストップ
+                    // Going back stops at index 0, and a book closed at its back cover stays closed,
+                    // so the remaining steps only play the sound.
+                    if (pageIndex == 0 || pageIndex == pages.Count) continue;   // 0まで戻ればストップ
                     lastIndex = pageIndex - 1;
                     var cur = Data.story.GetStoryInfo(pages[pageIndex]);
                     var next = Data.story.GetStoryInfo(pages[pageIndex - 1]);

@@ -87,6 +87,28 @@ public class BookTests
 	}
 
 	[Fact]
+	public void ABookSkippedWhileClosingLiesClosedAndTurningItEitherWayLeavesItClosed()
+	{
+		Play play = Saved(1, 1, 1);
+		Data.levelStage.SetStages("Hard", ResultTests.n1);
+		Application.LoadLevel("Story");
+		play.Run("wait 2", "click 480 270", "wait 1");
+		Story.Book book = GameObject.FindGameObjectWithTag("Menu").GetComponent<Story.Book>();
+		int back = 2 * book.blankPage + Data.story.Length;
+		book.InitBook(back - 1, book.blankPage, back - 1);
+
+		book.SetBook(1, true);
+		play.Run("wait 0.5");
+		Assert.True(book.isMoving);
+		book.Skip();
+		book.SetBook(1, true);
+		Assert.False(book.isMoving);
+		book.SetBook(-1);
+		play.Run("wait 0.5");
+		Assert.False(book.isMoving);
+	}
+
+	[Fact]
 	public void GalleryPagesTurnWithTheArrowsAndTheIndexJumpsToAPage()
 	{
 		Play play = new Play("Title");
