@@ -92,21 +92,16 @@ namespace Collection
 
         public void WriteTextFile(List<CollectionData> datas, short[] combos)
         {
-            if (File.Exists(filePath))
-            {
-                // Deleted first because FileMode.CreateNew throws if the file exists.
-                File.Delete(filePath);
-            }
-
-            FileStream fileS = new FileStream(filePath, FileMode.CreateNew, FileAccess.Write);
+            // Written beside the save first, so a write that fails leaves the old save whole.
+            String tempPath = filePath + ".tmp";
+            FileStream fileS = new FileStream(tempPath, FileMode.Create, FileAccess.Write);
             BinaryWriter fileW = new BinaryWriter(fileS);
 
             try
             {
                 for (int i = 0; i < 3; ++i)
                 {
-                    // combos must have at least three entries; write errors are swallowed, which
-                    // can leave a partial file.
+                    // combos must have at least three entries.
                     fileW.Write(combos[i]);
                 }
 
@@ -118,13 +113,23 @@ namespace Collection
             }
             catch
             {
-
+                // The partial file is dropped and the error goes on to the caller.
+                fileS.Close();
+                File.Delete(tempPath);
+                throw;
             }
             finally
             {
                 fileS.Close();
                 fileS.Dispose();
             }
+
+            if (File.Exists(filePath))
+            {
+                // Deleted first because File.Move does not replace an existing file.
+                File.Delete(filePath);
+            }
+            File.Move(tempPath, filePath);
         }
     }
 }

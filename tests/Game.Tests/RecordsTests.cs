@@ -117,6 +117,8 @@ public class RecordsTests
 		ResultTests.Won(record, 1, 50f, new[] { TYPE.LEADER, TYPE.LEADER, TYPE.LEADER });
 		Application.LoadLevel("Result");
 		play.Run("wait 1");
+		// A save that fails to write tells its caller and leaves the saved file as it was.
+		Assert.Throws<System.IndexOutOfRangeException>(() => new CollectionFile().WriteTextFile(new List<CollectionData>(), new short[1]));
 
 		play = new Play("Title", 1, keepSaves: true);
 		string shown = play.Run("wait 0.5", "press Collection", "wait 1");
