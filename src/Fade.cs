@@ -26,8 +26,8 @@ public class Fade : MonoBehaviour
 		current = start;
 
 		// A 1x1 texture is recoloured every GUI pass and stretched to cover the screen; nothing is
-		// drawn until the first fade starts.
-		texture = new Texture2D(1, 1);
+		// drawn until the first fade starts, which makes the one texture every fade reuses.
+		if (texture == null) texture = new Texture2D(1, 1);
 
 		timer = 0;
 	}

@@ -106,9 +106,10 @@ public partial class KeyData : MonoBehaviour
 			sw.Close();
 			sw.Dispose();
 		} 
-		catch (IOException) 
+		catch (IOException e) 
 		{
-			
+			// The bindings stay in use but are not saved; the error is reported.
+			Debug.LogException(e);
 		}
 	}
 

@@ -217,8 +217,9 @@ namespace LevelSelect
                 return;
             }
 
-            // Buttons turned off by an earlier pick are ignored, so a level is only picked once.
-            if(!levels[index].IsInteractable())
+            // Buttons turned off by an earlier pick are ignored, and so is the picked one once the
+            // closing fade is asked for, so a level is only picked once.
+            if(!levels[index].IsInteractable() || step == STEP.FADE_END || nextStep == STEP.FADE_END)
             {
                 return;
             }

@@ -144,9 +144,10 @@ namespace Puzzle
                 yield return null;
             }
 
-            // Puts the bar at the exact end width, since the loop stops before reaching rate 1;
-            // the text keeps its last value.
+            // Puts the bar and the text at the exact end, since the loop stops before reaching
+            // rate 1.
             bar.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, end_width);
+            this.SetText(end, maxValue);
 
             this.isAnimating = false;
         }
