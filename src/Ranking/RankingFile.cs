@@ -110,14 +110,9 @@ namespace Ranking
         /// <param name="data">書き込むデータ</param>
         public void WriteTextFile(Dictionary<string, List<List<RankingData>>> data)
         {
-            // The old file is deleted first so no stale records remain, though FileMode.Create
-            // already truncates it.
-            if(File.Exists(this.filePath))
-            {
-                File.Delete(this.filePath);
-            }
-
-            using(var fs = new FileStream(this.filePath, FileMode.Create, FileAccess.Write))
+            // Written beside the old file first, so a write that fails leaves the old records whole.
+            string tempPath = this.filePath + ".tmp";
+            using(var fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
             using(var bin = new BinaryWriter(fs))
             {
                 foreach(var category_data in data)
@@ -136,6 +131,13 @@ namespace Ranking
                     }
                 }
             }
+
+            // The old file is deleted first because File.Move does not replace an existing file.
+            if(File.Exists(this.filePath))
+            {
+                File.Delete(this.filePath);
+            }
+            File.Move(tempPath, this.filePath);
         }
     }
 
