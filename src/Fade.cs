@@ -25,8 +25,8 @@ public class Fade : MonoBehaviour
 		time = t;
 		current = start;
 
-		// A 1x1 texture is recoloured every GUI pass and stretched to cover the screen; nothing is
-		// drawn until the first fade starts, which makes the one texture every fade reuses.
+		// A 1x1 texture is recoloured every GUI pass and stretched to cover the screen; the first
+		// fade makes it, every later fade reuses it, and nothing is drawn before that.
 		if (texture == null) texture = new Texture2D(1, 1);
 
 		timer = 0;
