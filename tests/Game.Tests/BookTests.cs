@@ -23,6 +23,15 @@ public class BookTests
 		return play;
 	}
 
+	/// <summary>Loads the Story scene of Hard after all three levels were cleared.</summary>
+	private static Play HardsEnding()
+	{
+		Play play = Saved(1, 1, 1);
+		Data.levelStage.SetStages("Hard", ResultTests.n1);
+		Application.LoadLevel("Story");
+		return play;
+	}
+
 	[Fact]
 	public void AFirstEasyOpensTheBookAtTheFirstChapterAndItsEndGoesOnToThePuzzle()
 	{
@@ -73,9 +82,7 @@ public class BookTests
 	[Fact]
 	public void AfterHardsFirstClearTheLastChapterClosesTheBookAndAKeyLeadsToTitle()
 	{
-		Play play = Saved(1, 1, 1);
-		Data.levelStage.SetStages("Hard", ResultTests.n1);
-		Application.LoadLevel("Story");
+		Play play = HardsEnding();
 		string shown = play.Run("wait 2", "click 480 270");
 		Assert.Contains("text Right/Text: すべてのリーダーを見つけ出し、村に平和が戻った。 / でも、キューブはまたどこかに現れるかもしれない。 / ", shown);
 
@@ -89,9 +96,7 @@ public class BookTests
 	[Fact]
 	public void ABookSkippedWhileClosingLiesClosedAndTurningItEitherWayLeavesItClosed()
 	{
-		Play play = Saved(1, 1, 1);
-		Data.levelStage.SetStages("Hard", ResultTests.n1);
-		Application.LoadLevel("Story");
+		Play play = HardsEnding();
 		play.Run("wait 2", "click 480 270", "wait 1");
 		Story.Book book = GameObject.FindGameObjectWithTag("Menu").GetComponent<Story.Book>();
 		int back = 2 * book.blankPage + Data.story.Length;
