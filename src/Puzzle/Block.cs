@@ -72,17 +72,17 @@ namespace Puzzle
         {
             get
             {
-                var flag = false;
+                var found = false;
                 for(int i=0;i<transform.childCount;i++)
                 {
                     if (transform.GetChild(i).tag == "Mark")
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
 
-                return flag;
+                return found;
             }
         }
 

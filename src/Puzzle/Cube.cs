@@ -54,21 +54,21 @@ namespace Puzzle
             /// True only when r2 undoes r1: same axis and index with the opposite direction. Used
             /// to keep a rotation from cancelling the one before it.
             /// </summary>
-            public static bool isEqual(ROT_INFO r1, ROT_INFO r2)
+            public static bool isInverse(ROT_INFO r1, ROT_INFO r2)
             {
                 bool ret = false;
 
                 if (r1.Axis != r2.Axis) return ret;
                 if (r1.Index != r2.Index) return ret;
                 // Dir is compared against the negated Dir, so identical moves do not count as
-                // equal here.
+                // inverse here.
                 if (r1.Dir != -r2.Dir) return ret;
 
                 ret = true;
                 return ret;
             }
 
-            public Vector3 a
+            public Vector3 axisVector
             {
                 get
                 {
@@ -122,7 +122,7 @@ namespace Puzzle
                 slideDir = Vector3.zero;
                 slideT = Vector3.zero;
             }
-            public Vector3 a
+            public Vector3 axisVector
             {
                 get
                 {
@@ -147,8 +147,8 @@ namespace Puzzle
             }
 
             /// <summary>
-            /// The three properties give a, d and t a cyclic x-&gt;y-&gt;z order, so for each axis
-            /// d and t are the two axes at right angles to it.
+            /// The three properties give axisVector, d and t a cyclic x-&gt;y-&gt;z order, so for each
+            /// axis d and t are the two axes at right angles to it.
             /// </summary>
             public Vector3 d
             {
@@ -270,18 +270,18 @@ namespace Puzzle
 
             // Surface count of a size-cube; for size 4 this is 64-8 = 56. The removed slots are
             // drawn from all of it, so any shell position may be left empty.
-            int l = size * size * size - (size - 2) * (size - 2) * (size - 2);
-            List<int> lis = new List<int>();
-            while (lis.Count < miss)
+            int shellCount = size * size * size - (size - 2) * (size - 2) * (size - 2);
+            List<int> missSlots = new List<int>();
+            while (missSlots.Count < miss)
             {
-                // On a taken slot the search steps upward and wraps modulo l, so each pick ends on
-                // a free slot while miss < l; if miss >= l it never stops.
-                int ran = Random.Range(0, l);
-                while (lis.Contains(ran))
+                // On a taken slot the search steps upward and wraps modulo shellCount, so each pick
+                // ends on a free slot while miss < shellCount; if miss >= shellCount it never stops.
+                int ran = Random.Range(0, shellCount);
+                while (missSlots.Contains(ran))
                 {
-                    ran++; ran %= l;
+                    ran++; ran %= shellCount;
                 }
-                lis.Add(ran);
+                missSlots.Add(ran);
             }
 
             int n = -1;
@@ -294,28 +294,28 @@ namespace Puzzle
                     {
                         // Only positions on an outer face are built; wholly interior positions are
                         // skipped.
-                        bool isCreate = true;
+                        bool isInside = true;
                         if (x == 0 || x == size - 1)
                         {
-                            isCreate = false;
+                            isInside = false;
                         }
                         if (y == 0 || y == size - 1)
                         {
-                            isCreate = false;
+                            isInside = false;
                         }
                         if (z == 0 || z == size - 1)
                         {
-                            isCreate = false;
+                            isInside = false;
                         }
-                        if (isCreate)
+                        if (isInside)
                         {
                             continue;
                         }
 
                         // n numbers only shell positions, in x-then-y-then-z order, so a slot in
-                        // lis marks one shell position to leave empty.
+                        // missSlots marks one shell position to leave empty.
                         n++;
-                        if (lis.Contains(n))
+                        if (missSlots.Contains(n))
                         {
                             continue;
                         }
@@ -384,7 +384,7 @@ namespace Puzzle
 
         IEnumerator Rot(ROT_INFO info)
         {
-            Vector3 axis = info.a;
+            Vector3 axis = info.axisVector;
 
             // The layer is chosen by rounding each block's coordinate along the axis, so it relies
             // on blocks resting on whole-number positions.
@@ -447,7 +447,7 @@ namespace Puzzle
 
             slideOutTempBlocks.Clear();
 
-            Vector3 axis = info.a;
+            Vector3 axis = info.axisVector;
             Vector3 dir = info.slideDir;
             Vector3 t = info.slideT;
 
@@ -651,21 +651,21 @@ namespace Puzzle
                 var sign = Random.Range(0, 2) == 0 ? 1 : -1;
                 ret = new ROT_INFO(axis, index, sign);
 
-            } while (preRotInfo != null && ROT_INFO.isEqual((ROT_INFO)preRotInfo, ret));
+            } while (preRotInfo != null && ROT_INFO.isInverse((ROT_INFO)preRotInfo, ret));
 
-            bool added;
+            bool wantLeader;
 
             if (data.leader >= 1f)
             {
-                added = true;
+                wantLeader = true;
             }
             else if (data.leader <= 0f)
             {
-                added = false;
+                wantLeader = false;
             }
             else
             {
-                added = Random.value < data.leader ? true : false;
+                wantLeader = Random.value < data.leader ? true : false;
             }
 
             int n = 0;
@@ -673,7 +673,7 @@ namespace Puzzle
 
             do
             {
-                Vector3 rotAxis = ret.a;
+                Vector3 rotAxis = ret.axisVector;
 
                 IEnumerable<Block> rotBlocks = blocks.Where(x => Mathf.RoundToInt(Vector3.Dot((x).transform.position, rotAxis)) == ret.Index);
                 // An empty layer is returned at once, whatever the leader rule says.
@@ -685,7 +685,7 @@ namespace Puzzle
 
                 bool isLeaderPanel = rotBlocks.Any(x => x.enemy.enemyType == Enemy.TYPE.LEADER);
 
-                if (isLeaderPanel == added)
+                if (isLeaderPanel == wantLeader)
                 {
                     break;
                 }
@@ -710,7 +710,7 @@ namespace Puzzle
                         }
                         n = 0;
                     }
-                } while (preRotInfo != null && ROT_INFO.isEqual((ROT_INFO)preRotInfo, ret));
+                } while (preRotInfo != null && ROT_INFO.isInverse((ROT_INFO)preRotInfo, ret));
             } while (true);
 
             preRotInfo = ret;
@@ -730,30 +730,30 @@ namespace Puzzle
             // At most puzzleSize rows get a length, one picked at random from each row's list of
             // choices.
             int[] len = data.lines.Take(Data.puzzle.puzzleSize).Select(x => x[Random.Range(0, x.Count)]).ToArray();
-            bool added;
+            bool wantLeader;
             if (data.leader >= 1f)
             {
-                added = true;
+                wantLeader = true;
             }
             else if (data.leader <= 0f)
             {
-                added = false;
+                wantLeader = false;
             }
             else
             {
-                added = Random.value < data.leader ? true : false;
+                wantLeader = Random.value < data.leader ? true : false;
             }
 
             SLIDE_INFO ret = new SLIDE_INFO(axis, ind, dir, len);
-            int winN = 0;
-            int dirNN = 0;
+            int layerStep = 0;
+            int swapStep = 0;
             int dirN = Random.Range(0, 2);
             ret.slideDir = dirN == 0 ? ret.d : ret.t;
             ret.slideT = dirN == 0 ? ret.t : ret.d;
 
             do
             {
-                Vector3 rotAxis = ret.a;
+                Vector3 rotAxis = ret.axisVector;
                 Vector3 t = ret.slideT;
                 System.Func<Vector3, Vector3, int> dot = (x, y) => { return Mathf.RoundToInt(Vector3.Dot(x, y)); };
 
@@ -776,28 +776,28 @@ namespace Puzzle
 
                 bool isLeaderPanel = slideBlocks.Any(x => x.enemy.enemyType == Enemy.TYPE.LEADER);
 
-                if (isLeaderPanel == added)
+                if (isLeaderPanel == wantLeader)
                 {
                     break;
                 }
 
                 // The search order is: other layer, then swap slideDir and slideT, then next axis.
                 // Back on the starting axis the last setup is returned.
-                if (winN < 1)
+                if (layerStep < 1)
                 {
-                    winN++;
+                    layerStep++;
                     ret.Index = ret.Index == 0 ? Data.puzzle.puzzleSize - 1 : 0;
                 }
                 else
                 {
-                    winN = 0;
-                    if (dirNN < 1)
+                    layerStep = 0;
+                    if (swapStep < 1)
                     {
-                        dirNN++;
+                        swapStep++;
                     }
                     else
                     {
-                        dirNN = 0;
+                        swapStep = 0;
                         ret.Axis = (AXIS)((1 + (int)ret.Axis) % (int)AXIS.NUM);
                         if (ret.Axis == axis)
                         {
@@ -862,7 +862,7 @@ namespace Puzzle
                         break;
 
                 }
-                for (int leaderNum = 0; leaderNum < num; leaderNum++)
+                for (int j = 0; j < num; j++)
                 {
                     int ran = Random.Range(0, blocks.Count);
                     int n = 0;
