@@ -59,7 +59,7 @@ namespace Puzzle
         private Item.USE itemUseTime;
 
         /// <summary> 最初のアイテムをアクティブにするまでの待ちフレーム数 </summary>
-        private int isSet;
+        private int waitFrames;
 
 
         /// <summary> 所持しているアイテム </summary>
@@ -117,7 +117,7 @@ namespace Puzzle
                         scrollView.gameObject.SetActive(true);
 
                         // Restarts the wait before the first highlight; see the IDLE branch below.
-                        isSet = 0;
+                        waitFrames = 0;
                         break;
 
                     //決定してアイテムを使用
@@ -185,13 +185,13 @@ namespace Puzzle
                 case STEP.IDLE:
 
                     //自分がアクティブになるまで少し待ってから、最初のアイテムをアクティブ
-                    if (isSet < 2)
+                    if (waitFrames < 2)
                     {
-                        isSet++;
+                        waitFrames++;
                         // The first node is highlighted on the second IDLE frame, after the panel
                         // made active this frame has had time to lay out. nodes must not be empty
                         // here.
-                        if (isSet == 2)
+                        if (waitFrames == 2)
                         {
                             if (active == null) active = nodes[0];
                             SetActiveNode(active);

@@ -111,7 +111,6 @@ namespace Puzzle {
             AudioManager.Instance.PlayBGM(bgmName, 0.3f, 0.3f);
         }
 
-        static Dictionary<string, int> gw;
 
         private void Update() {
             this.stepTimer += Time.deltaTime;
@@ -458,7 +457,7 @@ namespace Puzzle {
         private string GetEnemyInfo() {
             string ret = string.Empty;
             // Walks enemy type values 0 to 3 and lists only types still present in the cube.
-            for(int type = 0; type < 4; type++) {
+            for(int type = 0; type < (int)Enemy.TYPE.NUM; type++) {
                 int num = cube.CountEnemy((Enemy.TYPE)type);
                 if(num == 0) {
                     continue;
