@@ -177,8 +177,7 @@ namespace Result{
 		override public string bonusName
 		{
 			get{
-				string name = "サイズ" + Data.stage.puzzleSize + "をクリア";
-				return name;
+				return "サイズ" + Data.stage.puzzleSize + "をクリア";
 			}
 		}
 		
@@ -191,8 +190,7 @@ namespace Result{
 		{
 			get{
 				// Indexed by puzzleSize-2, so sizes 2 to 5 map to the four entries.
-				int score = scores[Data.stage.puzzleSize - 2];
-				return score;
+				return scores[Data.stage.puzzleSize - 2];
 			}
 		}
 		
@@ -223,8 +221,7 @@ namespace Result{
 		override public string bonusName
 		{
 			get{
-				string name = "タイムペナルティ";
-				return name;
+				return "タイムペナルティ";
 			}
 		}
 		
@@ -234,8 +231,7 @@ namespace Result{
 				// Total clear time over all stages, stored for the score getter, so isReached must
 				// run first.
 				time = Data.player.stages.Select(x => x.clearTime).Sum();
-				bool isClear = time >= limit;
-				return isClear;
+				return time >= limit;
 			}
 		}
 
@@ -282,8 +278,7 @@ namespace Result{
 		override public string bonusName
 		{
 			get{
-				string name = "難易度" + Data.levelStage.levelName + "をクリア";
-				return name;
+				return "難易度" + Data.levelStage.levelName + "をクリア";
 			}
 		}
 		
@@ -348,13 +343,13 @@ namespace Result{
 				string name = string.Empty;
 				
 				// index is set by isReached, so that must run before the name is read.
-				int time = (int)limits[index];
-				if(time / 60 == 0){
-					name = string.Format("{0}秒以内にクリア", time % 60);
-				}else if(time % 60 == 0) {
-					name = string.Format("{0}分以内にクリア", time / 60);
+				int limit = (int)limits[index];
+				if(limit / 60 == 0){
+					name = string.Format("{0}秒以内にクリア", limit % 60);
+				}else if(limit % 60 == 0) {
+					name = string.Format("{0}分以内にクリア", limit / 60);
 				}else{
-					name = string.Format("{0}分{1}秒以内にクリア", time / 60, time % 60);
+					name = string.Format("{0}分{1}秒以内にクリア", limit / 60, limit % 60);
 				}
 				return name;
 			}
@@ -385,7 +380,6 @@ namespace Result{
 			get{
 				int score = 0;
 
-				int delta = this.delta;
 				// Bonus is the seconds left under the loosest limit times delta, e.g. (300 - 250)
 				// * 10 = 500.
 				score += Mathf.RoundToInt(limits.Max() - time) * delta;
@@ -430,8 +424,7 @@ namespace Result{
 		{
 			get{
 				string format = "{0}ターンでクリア";
-				string name = string.Format(format, turn);
-				return name;
+				return string.Format(format, turn);
 			}
 		}
 		
@@ -501,9 +494,7 @@ namespace Result{
 		override public string bonusName
 		{
 			get{
-				string name = string.Format(format, count);
-				
-				return name;
+				return string.Format(format, count);
 			}
 		}
 		
@@ -531,19 +522,19 @@ namespace Result{
 			var nums = new System.Collections.Generic.List<int>();
 			
 			int con = 0;
-			bool isEven = false;
+			bool isSkipping = false;
 			foreach(var item in answers){
 				if(item == Enemy.TYPE.NONE){
-					if(isEven){
-						isEven = false;
+					if(isSkipping){
+						isSkipping = false;
 						con = 0;
 					}else{
-						isEven = true;
+						isSkipping = true;
 						nums.Add(con);
 						con = 0;
 					}
 				}else{
-					if(isEven){ continue; }
+					if(isSkipping){ continue; }
 					if(item == Enemy.TYPE.NORMAL){
 						nums.Add(con);
 						con = 0;
@@ -626,7 +617,7 @@ namespace Result{
 				int size = Data.stage.puzzleSize;
 				// Shell block count minus misses: size 3 gives 27 - 1 = 26 blocks.
 				int count = size * size * size - (size - 2) * (size - 2) * (size - 2)- Data.stage.enemyMissNum;
-				int[] nums = new int[4];
+				int[] nums = new int[(int)Enemy.TYPE.NUM];
 				// Each type's expected count is capped by what remains, in the order
 				// Cube.SetBombAndItem places them: LEADER, HP+SHP, MP+SMP; NORMAL gets the rest.
 				for(int i=0;i<nums.Length;i++){
@@ -656,8 +647,8 @@ namespace Result{
 				var checks = types.Where(x => x != Enemy.TYPE.NONE && x != Enemy.TYPE.NUM).Distinct();
 				
 				// A type counts only if its destroyed total exactly equals the expected number.
-				int score = checks.Count(x => stage.breakBlocks.ContainsKey(x) && stage.breakBlocks[x] == nums[(int)x]);
-				isAchieved = (score == checks.Count());
+				int matchCount = checks.Count(x => stage.breakBlocks.ContainsKey(x) && stage.breakBlocks[x] == nums[(int)x]);
+				isAchieved = (matchCount == checks.Count());
 				return isAchieved;
 			}
 		}
@@ -728,12 +719,12 @@ namespace Result{
 
 				foreach(var answer in Data.player.stages[Data.player.stageNum].answers){
 					string strA = string.Empty;
-					bool isEven = false;
+					bool isSkipping = false;
 					foreach(var item in answer){
 						// Items between paired NONE markers are dropped, but each marker itself is
 						// kept.
-						if(!isEven){ strA += "," + ((int)item).ToString(); }
-						if(item == Enemy.TYPE.NONE){ isEven = !isEven; }
+						if(!isSkipping){ strA += "," + ((int)item).ToString(); }
+						if(item == Enemy.TYPE.NONE){ isSkipping = !isSkipping; }
 					}
 					
 					if(strA.IndexOf(strE) >= 0){
@@ -799,8 +790,7 @@ namespace Result{
 		override public string bonusName
 		{
 			get{
-				string name = string.Format(format, count);
-				return name;
+				return string.Format(format, count);
 			}
 		}
 
@@ -812,8 +802,7 @@ namespace Result{
 				if(stage.breakBlocks.ContainsKey(Type)){ count = stage.breakBlocks[Type]; }
 				// Reached once at least one target of the chosen type was destroyed; the score is
 				// linear in that count.
-				bool isBreaked = count > 0;
-				return isBreaked;
+				return count > 0;
 			}
 		}
 		

@@ -27,9 +27,7 @@ namespace Result
 				allEnemy -= Data.stage.enemyMissNum;
 				int count = Data.player.stages[Data.player.stageNum].breakBlocks.Sum(x => x.Value);
 				// At least half, rounded up (7 of 13, 5 of 10), but a full clear does not count.
-				var result = count >= (allEnemy % 2 == 0 ? allEnemy / 2 : allEnemy / 2 + 1) && count != allEnemy;
-
-				return result;
+				return count >= (allEnemy % 2 == 0 ? allEnemy / 2 : allEnemy / 2 + 1) && count != allEnemy;
 			}
 		}
 		public override int score

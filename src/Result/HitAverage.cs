@@ -23,7 +23,7 @@ namespace Result
 			get
 			{
 				bool isTrue = true;
-				var count = new System.Collections.Generic.List<int>();
+				var counts = new System.Collections.Generic.List<int>();
 				var turns = Data.player.stages[Data.player.stageNum].answers;
 				foreach(var turn in turns)
 				{
@@ -34,10 +34,10 @@ namespace Result
 					{
 						c = 0;
 					}
-					count.Add(c);
+					counts.Add(c);
 				}
 				// Average throws when there are no turns.
-				ave = count.Average(x => (float)x);
+				ave = counts.Average(x => (float)x);
 
 				// log2 of the average, clamped to 0.05..16, so the factor runs from about −4.3 to
 				// 4. An average of 4 on Normal gives 20 × 2 = 40.

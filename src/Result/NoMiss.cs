@@ -17,8 +17,7 @@ namespace Result
 		{
 			get
 			{
-				var str = "ミスしない";
-				return str;
+				return "ミスしない";
 			}
 		}
 		public override bool isReached
@@ -27,8 +26,7 @@ namespace Result
 			{
 				// Every hit must be something other than NORMAL or NONE. With no hits at all, All
 				// is true.
-				bool isTrue = Data.player.stages[Data.player.stageNum].answers.SelectMany(x => x).All(x => x != Enemy.TYPE.NORMAL && x != Enemy.TYPE.NONE);
-				return isTrue;
+				return Data.player.stages[Data.player.stageNum].answers.SelectMany(x => x).All(x => x != Enemy.TYPE.NORMAL && x != Enemy.TYPE.NONE);
 			}
 		}
 		public override int score

@@ -35,8 +35,8 @@ namespace Result
 			AudioManager.Instance.PlayBGM("Clear", 0.5f, 0.5f);
 
 			// Relase Effect
-			var root = FindObjectsOfType<ParticleSystem>();
-			foreach(var r in root)
+			var particles = FindObjectsOfType<ParticleSystem>();
+			foreach(var r in particles)
 			{
 				r.Clear();
 				r.Stop();

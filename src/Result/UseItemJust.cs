@@ -21,8 +21,7 @@ namespace Result
 			get
 			{
 				var format = "魔法を{0}回使う";
-				string str = string.Format(format, count);
-				return str;
+				return string.Format(format, count);
 			}
 		}
 		public override bool isReached

@@ -28,8 +28,7 @@ namespace Result
         {
             get
             {
-                string name = string.Format(format, itemName);
-                return name;
+                return string.Format(format, itemName);
             }
         }
 

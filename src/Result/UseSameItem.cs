@@ -35,8 +35,7 @@ namespace Result
         {
             get
             {
-                string name = string.Format(format, itemName);
-                return name;
+                return string.Format(format, itemName);
             }
         }
 
