@@ -52,10 +52,10 @@ namespace Collection
         List<Toggle> toggles = new List<Toggle>();
 
         [HideInInspector]
-        public int[] percents = new int[3];
+        public int[] percents = new int[(int)DataGlobal.MODE.NUM];
 
         [HideInInspector]
-        public short[] combos = new short[3];
+        public short[] combos = new short[(int)DataGlobal.MODE.NUM];
 
         private void Awake()
         {

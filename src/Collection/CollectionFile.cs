@@ -39,16 +39,15 @@ namespace Collection
                 Directory.CreateDirectory(dirPath);
             }
 
-            string path = dirPath + "/" + fileName + ".dat";
             // ファイルのパス
-            filePath = path;
+            filePath = dirPath + "/" + fileName + ".dat";
         }
 
         public List<CollectionData> ReadTextFile(out short[] combos)
         {
             List<CollectionData> datas = new List<CollectionData>();
             // Without a file, combos stay all 0 and the list is empty.
-            combos = new short[3];
+            combos = new short[(int)DataGlobal.MODE.NUM];
 
             if (File.Exists(filePath))
             {
@@ -58,7 +57,7 @@ namespace Collection
 
                 try
                 {
-                    for (int i = 0; i < 3; ++i)
+                    for (int i = 0; i < (int)DataGlobal.MODE.NUM; ++i)
                     {
                         combos[i] = fileR.ReadInt16();
                     }
@@ -99,7 +98,7 @@ namespace Collection
 
             try
             {
-                for (int i = 0; i < 3; ++i)
+                for (int i = 0; i < (int)DataGlobal.MODE.NUM; ++i)
                 {
                     // combos must have at least three entries.
                     fileW.Write(combos[i]);

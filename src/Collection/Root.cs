@@ -108,9 +108,9 @@ namespace Collection
             // ToDictionary throws if the save holds the same key twice.
             keys = Data.save.collections.ToDictionary(x => x.key, x => x.mode);
 
-            int[] percents = new int[3];
+            int[] percents = new int[(int)DataGlobal.MODE.NUM];
             {
-                for (int i = 0; i < 3; ++i)
+                for (int i = 0; i < (int)DataGlobal.MODE.NUM; ++i)
                 {
                     // Each difficulty is one bit in mode: 1 Easy, 2 Normal, 4 Hard; an entry
                     // counts as earned only when both the explanation and the saved mode have that

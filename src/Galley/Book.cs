@@ -295,18 +295,18 @@ namespace Galley
         public float GetCollectionRate()
         {
             keys = Data.save.collections.ToDictionary(x => x.key, x => x.mode);
-            int all = 0;
-            int comp = 0;
-            for (int i = 0; i < 3; ++i)
+            int collected = 0;
+            int total = 0;
+            for (int i = 0; i < (int)DataGlobal.MODE.NUM; ++i)
             {
                 int mode = (int)Mathf.Pow(2, i);
-                all += Data.save.explanations.Where(x => (!((x.mode & mode) == 0))).Where(x => keys.ContainsKey(x.key) && (keys[x.key] & mode) != 0).Count();
-                comp += Data.save.explanations.Where(x => (!((x.mode & mode) == 0))).Count();
+                collected += Data.save.explanations.Where(x => (!((x.mode & mode) == 0))).Where(x => keys.ContainsKey(x.key) && (keys[x.key] & mode) != 0).Count();
+                total += Data.save.explanations.Where(x => (!((x.mode & mode) == 0))).Count();
             }
             float rate = 1.0f;
-            if (all < comp)
+            if (collected < total)
             {
-                rate = (float)all / (float)comp;
+                rate = (float)collected / (float)total;
                 rate = Mathf.Clamp01(rate);
             }
             return rate;

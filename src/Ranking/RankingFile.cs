@@ -26,8 +26,7 @@ namespace Ranking
                 Directory.CreateDirectory(directoryPath);
             }
 
-            directoryPath = directoryName + "/" + fileName + ".dat";
-            this.filePath = directoryPath;
+            this.filePath = directoryName + "/" + fileName + ".dat";
         }
 
         public Dictionary<string, List<List<RankingData>>> ReadTextFile()
@@ -56,7 +55,7 @@ namespace Ranking
                             else
                             {
                                 List<List<RankingData>> new_data = new List<List<RankingData>>();
-                                for(int j = 0; j < 3; j++)
+                                for(int j = 0; j < (int)DataGlobal.MODE.NUM; j++)
                                 {
                                     new_data.Add(new List<RankingData>());
                                 }
@@ -77,23 +76,23 @@ namespace Ranking
                 ret.Clear();
                 for(int category = 0; category < 2; category++)
                 {
-                    List<List<RankingData>> tmp = new List<List<RankingData>>();
-                    for(int mode = 0; mode < 3; mode++)
+                    List<List<RankingData>> modes = new List<List<RankingData>>();
+                    for(int mode = 0; mode < (int)DataGlobal.MODE.NUM; mode++)
                     {
-                        List<RankingData> tmp2 = new List<RankingData>();
+                        List<RankingData> rows = new List<RankingData>();
                         for(int i = 0; i < 10; i++)
                         {
-                            tmp2.Add(new RankingData("---", -1));
+                            rows.Add(new RankingData("---", -1));
                         }
-                        tmp.Add(tmp2);
+                        modes.Add(rows);
                     }
                     switch(category)
                     {
                         case 0:
-                            ret.Add("score", tmp);
+                            ret.Add("score", modes);
                             break;
                         case 1:
-                            ret.Add("time", tmp);
+                            ret.Add("time", modes);
                             break;
                         default:
                             break;
@@ -119,14 +118,14 @@ namespace Ranking
                 {
                     for(int mode = 0; mode < category_data.Value.Count; mode++)
                     {
-                        foreach(RankingData tmp in category_data.Value[mode])
+                        foreach(RankingData row in category_data.Value[mode])
                         {
                             // Each row repeats its category and mode, the four fields in the same
                             // order ReadTextFile reads them back.
                             bin.Write(category_data.Key);
                             bin.Write(mode);
-                            bin.Write(tmp.userName);
-                            bin.Write(tmp.score);
+                            bin.Write(row.userName);
+                            bin.Write(row.score);
                         }
                     }
                 }

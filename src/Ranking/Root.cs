@@ -303,20 +303,20 @@ namespace Ranking
 			canvas.SetScoreUI(datas["score"][modeIndex], datas["time"][modeIndex], t);
 		}
 		/// <summary>
-		/// Places only when current strictly beats some entry under compare, so a tie with the last
+		/// Places only when current strictly beats some entry under sortKey, so a tie with the last
 		/// entry does not place. The list is re-sorted by descending key and cut to the number of
 		/// display rows. rankIndex is current's position, or -1.
 		/// </summary>
-		bool IsRankIn(ref List<RankingData> rankingData, ref int rankIndex, RankingData current, System.Func<int, int> compare)
+		bool IsRankIn(ref List<RankingData> rankingData, ref int rankIndex, RankingData current, System.Func<int, int> sortKey)
 		{
-			var isRankIn = rankingData.Any(x => compare(x.score) < compare(current.score));
+			var isRankIn = rankingData.Any(x => sortKey(x.score) < sortKey(current.score));
 
 			// もし超えたのなら (<の部分を<=にすると記録当時に新記録の時だけ上書きさせる)
 			if (isRankIn)
 			{
 				// データに現在のスコアを登録して、ソートして、切り取る
 				rankingData.Add(current);
-				rankingData = rankingData.OrderByDescending(x => compare(x.score)).Take(canvas.length).ToList();
+				rankingData = rankingData.OrderByDescending(x => sortKey(x.score)).Take(canvas.length).ToList();
 
 				// 記録更新したランキングインデックスを取得しておく
 				rankIndex = rankingData.IndexOf(current);
