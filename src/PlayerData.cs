@@ -36,7 +36,7 @@ public class PlayerData : MonoBehaviour
 	string statusID = string.Empty;
 	
 	[HideInInspector] public List<Item> items = new List<Item>();
-	private int h, m;									//スタックステータス
+	private int _hp, _mp;								//スタックステータス
 
 	[HideInInspector] public int speed_rank;			//ターン毎スピードショーとナンバー
 	[HideInInspector] public int answerNum;				//被ダメージ率
@@ -165,15 +165,15 @@ public class PlayerData : MonoBehaviour
 
 	public int hp
 	{
-		get { return h; }
+		get { return _hp; }
 		// Clamped to the current maximum, so statusID must be set before hp and mp are refilled.
-		set { h = Mathf.Clamp(value, 0, HP); }
+		set { _hp = Mathf.Clamp(value, 0, HP); }
 	}
 
 	public int mp
 	{
-		get { return m; }
-		set { m = Mathf.Clamp(value, 0, MP); }
+		get { return _mp; }
+		set { _mp = Mathf.Clamp(value, 0, MP); }
 	}
 
 	public void SetID(Item item)
@@ -279,20 +279,20 @@ public class PlayerData : MonoBehaviour
 
 	bool LoadTextFile(string fileName, ref string text)
 	{
-		bool flag = false;
+		bool loaded = false;
 		try 
 		{
 			FileInfo fi = new FileInfo (Application.dataPath + "/" + fileName + ".txt");
 			StreamReader sr = new StreamReader (fi.OpenRead (), Encoding.UTF8);
 			text = sr.ReadToEnd ();
 			sr.Close ();
-			flag = true;
+			loaded = true;
 		} 
 		catch 
 		{
-			flag = false;
+			loaded = false;
 		}
-		return flag;
+		return loaded;
 	}
 
 	void ReadText (string txt)

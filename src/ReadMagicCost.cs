@@ -48,20 +48,20 @@ public class ReadMagicCost : MonoBehaviour
 
 	bool LoadTextFile(string fileName, ref string text)
 	{
-		bool flag = false;
+		bool loaded = false;
 		try 
 		{
 			FileInfo fi = new FileInfo (Application.dataPath + "/" + fileName + ".txt");
 			StreamReader sr = new StreamReader (fi.OpenRead (), Encoding.UTF8);
 			text = sr.ReadToEnd ();
 			sr.Close ();
-			flag = true;
+			loaded = true;
 		} 
 		catch 
 		{
-			flag = false;
+			loaded = false;
 		}
-		return flag;
+		return loaded;
 	}
 
 	void ReadText (string txt)

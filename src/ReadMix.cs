@@ -69,20 +69,20 @@ public class ReadMix
 
 	bool LoadTextFile(string fileName, ref string text)
 	{
-		bool flag = false;
+		bool loaded = false;
 		try 
 		{
 			FileInfo fi = new FileInfo (Application.dataPath + "/" + fileName + ".txt");
 			StreamReader sr = new StreamReader (fi.OpenRead (), Encoding.UTF8);
 			text = sr.ReadToEnd ();
 			sr.Close ();
-			flag = true;
+			loaded = true;
 		} 
 		catch 
 		{
-			flag = false;
+			loaded = false;
 		}
-		return flag;
+		return loaded;
 	}
 
 	void ReadText (string ID, string txt)
@@ -107,9 +107,9 @@ public class ReadMix
 				{
 					continue;
 				}
-				string[] curComnponentLine = cl.Split(new char[]{});
+				string[] curComponentLine = cl.Split(new char[]{});
 				List<int> way = new List<int> ();
-				foreach(string cc in curComnponentLine)
+				foreach(string cc in curComponentLine)
 				{
 					if(cc == string.Empty)
 					{

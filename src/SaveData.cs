@@ -30,7 +30,7 @@ public class SaveData : MonoBehaviour
     public Explanation(string key) {
       this.key = key;
       this.mode = 0;
-      this.name = new string[3];
+      this.name = new string[(int)DataGlobal.MODE.NUM];
       this.score = new List<string>();
       this.need = string.Empty;      
     }
@@ -48,7 +48,7 @@ public class SaveData : MonoBehaviour
   [HideInInspector]
   public List<CollectionData> collections = new List<CollectionData>();
   [HideInInspector]
-  public short[] combos = new short[3];
+  public short[] combos = new short[(int)DataGlobal.MODE.NUM];
 
   //フラグ
   public bool isFirstClear {get;set;}
@@ -86,7 +86,7 @@ public class SaveData : MonoBehaviour
     // A default struct has null arrays, so they are created here before the first record is
     // filled.
     Explanation exp = new Explanation();
-    exp.name = new string[3];
+    exp.name = new string[(int)DataGlobal.MODE.NUM];
     exp.score = new List<string>();
 
     // Each record is five non-empty, non-comment lines: key, mode, names, scores, unlock
@@ -142,7 +142,7 @@ public class SaveData : MonoBehaviour
         //リセット
         exp = new Explanation();
         exp.score = new List<string>();
-        exp.name = new string[3];
+        exp.name = new string[(int)DataGlobal.MODE.NUM];
 
         // Set to -1 so the increment below brings the counter back to 0 for the next key.
         count = -1;

@@ -147,8 +147,7 @@ public class StageData : MonoBehaviour
   public int damage {
     get {
       // The upper bound is exclusive for ints, hence +1; with min 3 and max 5 it yields 3, 4 or 5.
-      int d = Random.Range(damageMin, damageMax + 1);
-      return d;
+      return Random.Range(damageMin, damageMax + 1);
     }
   }
 

@@ -40,7 +40,7 @@ namespace Endless {
         // The mix ID and damage range are copied rather than drawn.
         string mixID = minData.mixID;
 
-        STAGE stage = new STAGE(
+        return new STAGE(
           minData.statusID,
           puzzleSize,
           speed,
@@ -54,7 +54,6 @@ namespace Endless {
           miss,
           mixID
           );
-        return stage;
       }
     }
     

@@ -42,7 +42,7 @@ namespace MakePerfectCollection
 
             int i = 0;
             var e = new SaveData.Explanation();
-            e.name = new string[3];
+            e.name = new string[(int)DataGlobal.MODE.NUM];
             e.score = new List<string>();
             foreach (var text in strs)
             {
@@ -81,7 +81,7 @@ namespace MakePerfectCollection
                         list.Add(e);
                         e = new SaveData.Explanation();
                         e.score = new List<string>();
-                        e.name = new string[3];
+                        e.name = new string[(int)DataGlobal.MODE.NUM];
                         // Set to -1 because the increment below makes it 0 for the next entry; an
                         // unfinished last entry is dropped.
                         i = -1;
