@@ -221,17 +221,17 @@ public partial class KeyData : MonoBehaviour
 				if(i > 1)
 				{
 					i = 0;
-					KeyCode temp1 = keyCodes.FirstOrDefault(x => x.ToString() == code);
-					if (temp1 == KeyCode.None) 
+					KeyCode parsedCode = keyCodes.FirstOrDefault(x => x.ToString() == code);
+					if (parsedCode == KeyCode.None) 
 					{
 						continue;
 					}
-					KEY temp2 = enums.FirstOrDefault(x => x.ToString() == key);
-					if (temp2 == KEY.NONE) 
+					KEY parsedKey = enums.FirstOrDefault(x => x.ToString() == key);
+					if (parsedKey == KEY.NONE) 
 					{
 						continue;
 					}
-					keys.Add(temp2, temp1);
+					keys.Add(parsedKey, parsedCode);
 				}
 			}
         }

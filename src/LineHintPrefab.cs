@@ -96,17 +96,17 @@ public class LineHintPrefab : MonoBehaviour
         }
 
         // Red marks a line holding at least one leader, and black marks a line holding none.
-        string type = string.Empty;
+        string format = string.Empty;
         if( cnt > 0 )
         {
-            type = "<color=red>{0}</color>";
+            format = "<color=red>{0}</color>";
         }
         else
         {
-            type = "<color=black>{0}</color>";
+            format = "<color=black>{0}</color>";
         }
 
-        txt1.text = string.Format( type, cnt );
-        txt2.text = string.Format( type, cnt );
+        txt1.text = string.Format( format, cnt );
+        txt2.text = string.Format( format, cnt );
     }
 }

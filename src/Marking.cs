@@ -107,14 +107,14 @@ public class Marking : Item
         {
             USE use = USE.BEFORE;
             // Counts blocks holding any enemy. The item is hidden once marks reach that count.
-            int leaderNum = GameObject
+            int enemyNum = GameObject
                 .FindGameObjectsWithTag( "Block" )
                 .Select( x => x.GetComponent<Block>() )
                 .Where( x => x.enemy != null )
                 .Where( x => x.enemy.enemyType != Enemy.TYPE.NONE )
                 .Count();
 
-            if( marks >= leaderNum )
+            if( marks >= enemyNum )
             {
                 use = USE.NONE;
             }

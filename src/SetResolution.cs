@@ -29,9 +29,7 @@ public class SetResolution : MonoBehaviour
       isFullScreen = Screen.fullScreen;
 
       //最大化されたらfalseのときと同じになるようにする
-      int width = preWidth;
-      int height = preHeight;
-      Screen.SetResolution(width, height, isFullScreen);
+      Screen.SetResolution(preWidth, preHeight, isFullScreen);
     }
     // Only windowed sizes are recorded, so the saved size never becomes the full-screen one.
     if (!Screen.fullScreen) {

@@ -92,25 +92,25 @@ namespace LevelSelect
                         // Repeats the check done again when the fade ends; a white fade leads to
                         // the story and a black fade to the puzzle, so both switches must stay the
                         // same.
-                        bool isStory = true;
+                        bool isStoryDisplayed = true;
                         switch (Data.levelStage.levelName)
                         {
                             case "Easy":
-                                isStory = Data.story.isDisplayed[0];
+                                isStoryDisplayed = Data.story.isDisplayed[0];
                                 break;
                             case "Normal":
-                                isStory = Data.story.isDisplayed[1];
+                                isStoryDisplayed = Data.story.isDisplayed[1];
                                 break;
                             case "Hard":
-                                // Once Hard has a saved combo, isStory stays true, so its story is
-                                // skipped.
+                                // Once Hard has a saved combo, isStoryDisplayed stays true, so its
+                                // story is skipped.
                                 if (Data.save.combos[2] > 0) { }
-                                else isStory = Data.story.isDisplayed[2];
+                                else isStoryDisplayed = Data.story.isDisplayed[2];
                                 break;
                             default:
                                 break;
                         }
-                        if (!isStory)
+                        if (!isStoryDisplayed)
                         {
                             Data.fade.FadeStart(new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.5f);
                         }
@@ -174,23 +174,23 @@ namespace LevelSelect
                 case STEP.FADE_END:
                     if (!Data.fade.isFading)
                     {
-                        bool isStory = true;
+                        bool isStoryDisplayed = true;
                         switch (Data.levelStage.levelName)
                         {
                             case "Easy":
-                                isStory = Data.story.isDisplayed[0];
+                                isStoryDisplayed = Data.story.isDisplayed[0];
                                 break;
                             case "Normal":
-                                isStory = Data.story.isDisplayed[1];
+                                isStoryDisplayed = Data.story.isDisplayed[1];
                                 break;
                             case "Hard":
                                 if (Data.save.combos[2] > 0) { }
-                                else isStory = Data.story.isDisplayed[2];
+                                else isStoryDisplayed = Data.story.isDisplayed[2];
                                 break;
                             default:
                                 break;
                         }
-                        if (!isStory)
+                        if (!isStoryDisplayed)
                         {
                             Application.LoadLevel("Story");
                         }

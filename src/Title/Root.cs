@@ -81,10 +81,10 @@ namespace Title
 					for(int i = 0; i < c.count; ++i)
 					{
 						var obj = (GameObject)Instantiate(c.obj);
-						// Random angle about the up axis times a random distance of 0 to 10
+						// Random angle about the up axis times a random distance of 0 to limitDis
 						// scatters each character inside a circle whose radius matches limitDis.
 						var pos = Quaternion.AngleAxis(Random.Range(0, 360), Vector3.up) * Vector3.forward;
-						var dis = Random.Range(0.0f, 10.0f);
+						var dis = Random.Range(0.0f, limitDis);
 						obj.transform.position = pos * dis;
 
 						StartCoroutine(StartStroll(obj.transform));
